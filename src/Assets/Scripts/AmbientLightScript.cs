@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class AmbientLightScript : MonoBehaviour {
+
+	public Color m_AmbientLight;
+
+	// Use this for initialization
+	void Start () {
+		RenderSettings.ambientLight = m_AmbientLight;
+	}
+	
+
+
+}

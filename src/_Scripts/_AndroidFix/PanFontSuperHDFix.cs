@@ -1,0 +1,29 @@
+using UnityEngine;
+public class PanFontSuperHDFix : PanFixes
+{
+    public bool workOnAwake = true;
+    public float charactersize = 0.08f;
+
+    void Awake()
+    {
+        if (workOnAwake)
+            doFix();
+    }
+
+    void Start()
+    {
+        if (!workOnAwake)
+            doFix();
+    }
+
+    private void doFix()
+    {
+        if (CheckSuperHDPlatform)
+        {
+            SpriteText script = GetComponent<SpriteText>();
+            script.SetCharacterSize(charactersize);
+        }
+    }
+
+
+}
