@@ -173,7 +173,7 @@ public class GUILevelSelectMenuScript : BaseGuiScript {
         ProfileManScript prof = ProfileManScript.GetInstance();
 
         int num = int.Parse(obj.gameObject.name) - 1;
-        if (prof.GetLevelInfo(theme, num).Status == ProfileManScript.LevelStatus.Blocked)
+        if (prof.GetLevelInfo(theme, num).Status == ProfileManScript.LevelStatus.Closed)
             return;
         m_iLevel = num+1;
     }

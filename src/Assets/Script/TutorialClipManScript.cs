@@ -71,7 +71,7 @@ public class TutorialClipManScript : MonoBehaviour
 			actions = gameObject.GetComponentsInChildren(typeof(TutorialActionScript));
 			m_Time = 0;
 			m_State = TutorialActionScript.State.NotStarted;
-			ProfileManScript.GetInstance().MarkTutorialShow(level, cadr);
+			ProfileManScript.GetInstance().MarkTutorialShow(level, cadr, true);
 		
 			SetupStartTimes();
 		

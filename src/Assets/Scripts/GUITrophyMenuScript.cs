@@ -115,7 +115,7 @@ public class GUITrophyMenuScript : BaseGuiScript
 		
 		for (int i=0; i<infos.Length; i++)
 		{
-			int starUnlocked = (int)ProfileManScript.GetInstance().GetTrophyLevel(i).Status - (int)ProfileManScript.TrophyStatus.Opened_0_Stars;
+			int starUnlocked = (int)ProfileManScript.GetInstance().GetTrophyLevel(i).Status - (int)ProfileManScript.LevelStatus.Complete;
 			if (starUnlocked < 0) starUnlocked = 0;
 			overallStars += starUnlocked;
 			
@@ -162,7 +162,7 @@ public class GUITrophyMenuScript : BaseGuiScript
 			btn.UpdateCollider();
 			
 			btn.name = i.ToString();
-			if (status != (int)ProfileManScript.TrophyStatus.Closed)
+			if (status != (int)ProfileManScript.LevelStatus.Closed)
 			{
 				btn.AddValueChangedDelegate(LevelBtnClick);
 			}

@@ -274,7 +274,7 @@ public class InAppManagerScript : MonoBehaviour
 			{
 				PlayerPrefs.SetInt("ThemePurchased" + i.ToString(), 1);
 				ProfileManScript.ThemeStatus status = profileMan.GetThemeStatus(i);			
-				if (status == ProfileManScript.ThemeStatus.eLocked)
+				if (status == ProfileManScript.ThemeStatus.Closed)
 				{
 					ProfileManScript.GetInstance().OpenTheme(i);
 				}
@@ -309,7 +309,7 @@ public class InAppManagerScript : MonoBehaviour
 				{
 					PlayerPrefs.SetInt("ThemePurchased" + j.ToString(), 1);
 					ProfileManScript.ThemeStatus status = profileMan.GetThemeStatus(j);			
-					if (status == ProfileManScript.ThemeStatus.eLocked)
+					if (status == ProfileManScript.ThemeStatus.Closed)
 					{
 						ProfileManScript.GetInstance().OpenTheme(j);
 					}
@@ -320,7 +320,7 @@ public class InAppManagerScript : MonoBehaviour
 			{
 				PlayerPrefs.SetInt("ThemePurchased" + 1, 1);
 				ProfileManScript.ThemeStatus status = profileMan.GetThemeStatus(1);			
-				if (status == ProfileManScript.ThemeStatus.eLocked)
+				if (status == ProfileManScript.ThemeStatus.Closed)
 				{
 					ProfileManScript.GetInstance().OpenTheme(1);
 				}
@@ -330,7 +330,7 @@ public class InAppManagerScript : MonoBehaviour
 			{
 				PlayerPrefs.SetInt("ThemePurchased" + 2, 1);
 				ProfileManScript.ThemeStatus status = profileMan.GetThemeStatus(2);						
-				if (status == ProfileManScript.ThemeStatus.eLocked)
+				if (status == ProfileManScript.ThemeStatus.Closed)
 				{
 					ProfileManScript.GetInstance().OpenTheme(2);
 				}
@@ -339,7 +339,7 @@ public class InAppManagerScript : MonoBehaviour
 			{
 				PlayerPrefs.SetInt("ThemePurchased" + 3, 1);
 				ProfileManScript.ThemeStatus status = profileMan.GetThemeStatus(3);						
-				if (status == ProfileManScript.ThemeStatus.eLocked)
+				if (status == ProfileManScript.ThemeStatus.Closed)
 				{
 					ProfileManScript.GetInstance().OpenTheme(3);
 				}
@@ -348,7 +348,7 @@ public class InAppManagerScript : MonoBehaviour
 			{
 				PlayerPrefs.SetInt("ThemePurchased" + 4, 1);
 				ProfileManScript.ThemeStatus status = profileMan.GetThemeStatus(4);						
-				if (status == ProfileManScript.ThemeStatus.eLocked)
+				if (status == ProfileManScript.ThemeStatus.Closed)
 				{
 					ProfileManScript.GetInstance().OpenTheme(4);
 				}

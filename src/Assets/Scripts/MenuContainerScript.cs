@@ -39,7 +39,7 @@ public class MenuContainerScript : MonoBehaviour
 			gui = MenuManScript.Instance;
 		}
 		
-		if (DebugMenu != MenuManScript.State.Null)
+		if (DebugMenu != MenuManScript.State.Unknow)
 		{
 			gui.GuiSceneLoadedDebug(DebugMenu);
 		}
