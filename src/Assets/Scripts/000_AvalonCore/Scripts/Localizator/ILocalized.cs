@@ -1,0 +1,4 @@
+public interface ILocalized
+{
+	void Localize();
+}
