@@ -207,6 +207,7 @@ public static class MenuScene
 		Transform t = m.transform;
 		// the title floats down into place; it is smaller on 480x800 and bigger on 720x1280
 		PackedSprite logo = Sprite("Logo", t, V(0, 3, 0));
+		logo.width = 256; logo.height = 96;
 		FloatAnimatorScript fa = Add<FloatAnimatorScript>(logo.gameObject);
 		fa.StartValue = 6; fa.EndValue = 3; fa.Coef = 2; fa.Duration = 1;
 		Add<AndroidSizeOverride>(logo.gameObject).overrides = new[] {

@@ -204,7 +204,6 @@ namespace UnityEngine
 
 		class Contact
 		{
-			public Collider a, b;
 			public Rigidbody ra, rb;
 			public Vector3 n, pt; // pt: accumulated friction impulse
 			public float pen, bias, pn;
@@ -245,8 +244,8 @@ namespace UnityEngine
 			List<Collider> res = new List<Collider>();
 			foreach (Collider c in LiveColliders())
 			{
-				Vector3 lo = c.bounds.min, hi = c.bounds.max;
-				Vector3 q = new Vector3(Mathf.Clamp(p.x, lo.x, hi.x), Mathf.Clamp(p.y, lo.y, hi.y), Mathf.Clamp(p.z, lo.z, hi.z));
+				Bounds b = c.bounds;
+				Vector3 lo = b.min, hi = b.max, q = new Vector3(Mathf.Clamp(p.x, lo.x, hi.x), Mathf.Clamp(p.y, lo.y, hi.y), Mathf.Clamp(p.z, lo.z, hi.z));
 				if ((q - p).sqrMagnitude <= r * r) res.Add(c);
 			}
 			return res.ToArray();
@@ -359,7 +358,7 @@ namespace UnityEngine
 						if (pen > 0) { if (IsDyn(ra) && rb != null) rb.WakeUp(); if (IsDyn(rb) && ra != null) ra.WakeUp(); }
 						// Bounce when the approach is fast and closes within this substep; otherwise a gap (pen < 0) may close exactly.
 						float bias = vn < -BounceSpeed && vn * h <= pen ? -Restitution * vn : pen < 0 ? pen / h : 0;
-						contacts.Add(new Contact { a = a, b = b, ra = ra, rb = rb, n = n, pen = pen, bias = bias });
+						contacts.Add(new Contact { ra = ra, rb = rb, n = n, pen = pen, bias = bias });
 						if (touching.Add(key) && !s_Touching.Contains(key))
 						{
 							enterA.Add(a);

@@ -21,6 +21,11 @@ public class AchieveManScript : MonoBehaviour
 
 	private const int AchievesCount = (int)EAchieve.TimePlayed + 1;
 
+	// localization keys of the pop-up texts, in EAchieve order
+	private static readonly string[] s_TextKeys = {
+		"ACH_SOCIAL", "ACH_CREDITS", "ACH_BACK_WALL", "ACH_ESCAPE", "ACH_FIRST_OBJECT",
+		"ACH_ALL_OBJECTS", "ACH_SCORE_RECORD", "ACH_LEVEL_STARS3", "ACH_THEME_STARS3", "ACH_TIME_PLAYED" };
+
 	public float m_TimePlayedToAchieve = 3600.0f;
 
 	private static AchieveManScript m_Instance = null;
@@ -80,7 +85,7 @@ public class AchieveManScript : MonoBehaviour
 		GameManScript gameMan = GameManScript.Instance;
 
 		if (level != null && level.AchStackScript != null)
-			level.AchStackScript.AddMsg(a, AvalonLocalization.instance.GetString("ACH_" + a.ToString()));
+			level.AchStackScript.AddMsg(a, AvalonLocalization.instance.GetString(s_TextKeys[index]));
 
 		AnalyticsManScript analytics = AnalyticsManScript.Instance;
 		if (analytics != null)

@@ -119,13 +119,13 @@ public class EventManScript : MonoBehaviour
 
 		m_iThrowBlocks++;
 		if (m_iThrowBlocks >= 3)
-			AddCountMsg(BaseBonusScript.eBonusType.eBonus_BlocksInRow, "MSG_BLOCKS_IN_ROW", m_iThrowBlocks);
+			AddCountMsg(BaseBonusScript.eBonusType.eBonus_BlocksInRow, "COMBO_BLOCKS_IN_ROW", m_iThrowBlocks);
 
 		if (shape != BlockScript.eBlockShape.eBS_Other)
 		{
 			int sameShape = ++m_ThrowShapes[(int)shape];
 			if (sameShape >= 3)
-				AddCountMsg(BaseBonusScript.eBonusType.eBonus_BlocksOneShape, "MSG_BLOCKS_ONE_SHAPE", sameShape);
+				AddCountMsg(BaseBonusScript.eBonusType.eBonus_BlocksOneShape, "COMBO_ONE_SHAPE", sameShape);
 		}
 
 		m_iClearCheckFrames = 2;
@@ -135,7 +135,7 @@ public class EventManScript : MonoBehaviour
 	{
 		MsgStackScript msgStack = GetMsgStack();
 		if (msgStack != null)
-			msgStack.AddMsg(BaseBonusScript.eBonusType.eBonus_BackObjectHit, GetText(firstTime ? "MSG_OBJECT_NEW" : "MSG_OBJECT_HIT"), 1);
+			msgStack.AddMsg(BaseBonusScript.eBonusType.eBonus_BackObjectHit, GetText(firstTime ? "OBJECT_COLLECTED" : "OBJECT_HIT"), 1);
 	}
 
 	public void OnLevelEnd(bool win, int balls)
@@ -203,9 +203,9 @@ public class EventManScript : MonoBehaviour
 			return;
 
 		if (m_iThrows == 1)
-			msgStack.AddStrikeMsg(GetText("MSG_STRIKE"));
+			msgStack.AddStrikeMsg(GetText("COMBO_STRIKE"));
 		else
-			msgStack.AddMsg(BaseBonusScript.eBonusType.eBonus_Lucky, GetText("MSG_LUCKY"), 1);
+			msgStack.AddMsg(BaseBonusScript.eBonusType.eBonus_Lucky, GetText("COMBO_LUCKY"), 1);
 	}
 
 	private void AddCountMsg(BaseBonusScript.eBonusType type, string key, int count)

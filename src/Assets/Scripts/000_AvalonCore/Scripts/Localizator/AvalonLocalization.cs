@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 
 // The strings table: Resources/Localization/Strings, tab-separated, UTF-8.
@@ -103,7 +102,7 @@ public class AvalonLocalization : AvalonSingletonMonoBehaviourAuto<AvalonLocaliz
 		}
 		else
 		{
-			string[] lines = Encoding.UTF8.GetString(table.bytes).TrimStart('\uFEFF').Split('\n');
+			string[] lines = table.text.Split('\n');
 			foreach (string line in lines)
 			{
 				string s = line.TrimEnd('\r');
