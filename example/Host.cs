@@ -103,7 +103,7 @@ public class Host
 		{
 			if (!go.activeInHierarchy) continue;
 			SpriteText text = go.GetComponent<SpriteText>();
-			if (text != null && text.IsVisible()) sb.Append("text ").Append(ShownName(go)).Append(": ").Append(text.Text.Replace("\n", " / ")).Append('\n');
+			if (text != null && text.IsVisible() && text.Color.a > 0) sb.Append("text ").Append(ShownName(go)).Append(": ").Append(text.Text.Replace("\n", " / ")).Append('\n');
 			if (go.GetComponent<AutoSpriteControlBase>() != null) sb.Append("button ").Append(ShownName(go)).Append('\n');
 			if (Array.IndexOf(s_ObjectTags, go.tag) >= 0)
 			{

@@ -1,0 +1,116 @@
+// The tests' one fixture: a fresh engine and profile file, the example's scenes started as the start does,
+// the host's commands, the screen print and everything the game printed.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Game : IDisposable
+{
+	public readonly string Prefs;
+	public Host Host;
+	readonly StringWriter m_Log = new StringWriter();
+	readonly TextWriter m_Out = Console.Out, m_Err = Console.Error;
+
+	// start: register the scenes and show the main menu (else only a fresh engine and profile file)
+	public Game(bool start = true, int width = 320, int height = 480, string prefs = null)
+	{
+		Console.SetOut(m_Log);
+		Console.SetError(m_Log);
+		Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "cannonball-test-" + Guid.NewGuid().ToString("N") + ".prefs");
+		Engine.Reset();
+		PlayerPrefs.FilePath = Prefs;
+		Host = new Host(m_Log);
+		if (start)
+			Scenes.Start(width, height);
+	}
+
+	// the program ends and starts again on the same profile file
+	public void Restart(int width = 320, int height = 480)
+	{
+		Engine.Reset();
+		PlayerPrefs.FilePath = Prefs;
+		Host = new Host(m_Log);
+		Scenes.Start(width, height);
+	}
+
+	public string Log { get { return m_Log.ToString(); } }
+	public string Screen { get { return Host.ScreenText(); } }
+	public string State { get { return Host.MenuState(); } }
+
+	// the text of the first visible SpriteText named name, null if none shows
+	public string Text(string name)
+	{
+		foreach (GameObject go in Engine.AllObjects())
+		{
+			SpriteText t = go.activeInHierarchy ? go.GetComponent<SpriteText>() : null;
+			if (t != null && t.IsVisible() && Host.ShownName(go) == name)
+				return t.Text;
+		}
+		return null;
+	}
+
+	public int Count(string tag)
+	{
+		int n = 0;
+		foreach (GameObject go in Engine.AllObjects())
+			if (go.tag == tag) n++;
+		return n;
+	}
+
+	// a menu button tapped, then the half second the game locks input after it
+	public void Tap(string name, float wait = 0.6f)
+	{
+		Assert.True(Host.Tap(name), "tap " + name + "\n" + Screen);
+		Host.Wait(wait);
+	}
+
+	public void Wait(float seconds) { Host.Wait(seconds); }
+
+	// main menu -> theme list -> the theme's level select -> the level, its tutorial skipped (double tap)
+	public void Play(int theme, int level, bool skipTutorial = true)
+	{
+		if (State == "MainMenu") Tap("Play", 1f);
+		if (State == "ThemeSelect")
+		{
+			Assert.True(Host.Scroll("ThemeList", theme));
+			Tap("Theme" + (theme + 1), 1.5f);
+		}
+		Assert.Equal("LevelSelect", State);
+		Tap((level + 1).ToString(), 3f);
+		Assert.Equal("Hud", State);
+		if (skipTutorial && LevelScript.Instance.m_TutorialState)
+		{
+			Host.Click(10, 10);
+			Host.Click(10, 10);
+			Host.Wait(1f);
+		}
+	}
+
+	// a throw: the finger takes the ball and flicks it up towards screen x, then the ball flies
+	public void Throw(float x = 160, float fly = 2.5f)
+	{
+		Host.Drag(160, 150, x, 300, 0.2f);
+		Host.Wait(fly);
+	}
+
+	// throws until the level ends (complete or game over screen) or maxThrows
+	public void ThrowAll(float x = 160, int maxThrows = 12)
+	{
+		for (int i = 0; i < maxThrows && State == "Hud"; i++)
+			Throw(x, 3f);
+		Host.Wait(4f);
+	}
+
+	public string Pref(string key) { return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetString(key, PlayerPrefs.GetInt(key, 0).ToString()) : null; }
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Console.SetOut(m_Out);
+		Console.SetError(m_Err);
+		try { File.Delete(Prefs); } catch (IOException) { }
+	}
+}
