@@ -23,7 +23,7 @@ public static class Levels
 		public string Scene;
 		public Blk[] Blocks;
 		public GameObject[] Balls;
-		public OT Flying = OT.Types_Max;
+		public List<OT> Flying = new List<OT>();	// the object types flying behind the table
 		public bool Tutorial, LightsOut;
 	}
 
@@ -34,7 +34,7 @@ public static class Levels
 
 	static Spec L(string scene, OT flying, GameObject[] balls, params Blk[] blocks)
 	{
-		Spec s = new Spec { Scene = scene, Flying = flying, Balls = balls, Blocks = blocks };
+		Spec s = new Spec { Scene = scene, Flying = { flying }, Balls = balls, Blocks = blocks };
 		foreach (Blk b in blocks) if (b.Gift == LevelParts.LightsOutBonus) s.LightsOut = true;
 		return s;
 	}
@@ -74,6 +74,16 @@ public static class Levels
 			C(Cube, W, -2f, LevelParts.ScoreBonus), C(Cube, W, -1f, LevelParts.ScoreX2Bonus), C(Cube, W, 0, LevelParts.ExtraBallBonus),
 			C(Cube, W, 1f, LevelParts.ExplosionBonus), C(Cube, W, 2f, LevelParts.RandomBonus), C(Box, I, -1.5f, null, 11.2f),
 			C(Cyl, S, 0, LevelParts.LightBonus, 11.2f, 0, true), C(Pyr, G, 1.5f, LevelParts.LightsOutBonus, 11.2f)));
+		// every other object type flies too: in the level of its theme (by name, as the profile counts them) that flies fewest yet
+		for (OT t = 0; t < OT.Types_Max; t++)
+		{
+			if (l.Exists(s => s.Flying.Contains(t))) continue;
+			string[] levels = MenuScene.Themes[(int)System.Enum.Parse(typeof(BackObjectsListScript.ThemeNames), t.ToString().Split('_')[0])];
+			Spec least = null;
+			foreach (Spec s in l)
+				if (System.Array.IndexOf(levels, s.Scene) >= 0 && (least == null || s.Flying.Count < least.Flying.Count)) least = s;
+			least.Flying.Add(t);
+		}
 		return l;
 	}
 
@@ -98,18 +108,23 @@ public static class Levels
 		GameObject world = BuildWorld(theme);
 		GameObject blocks = BuildBlocks(spec);
 		GameObject back = null;
-		if (spec.Flying != OT.Types_Max)
+		if (spec.Flying.Count > 0)
 		{
 			back = Root("BackObjects", null, "BackObject");
 			Add<BackObjectsListScript>(back);
-			BackObjectsManScript man = Add<BackObjectsManScript>(back);
-			man.m_Type = spec.Flying;
-			man.ObjectPrefab = LevelParts.Flying(spec.Flying);
-			man.ObjectIconPrefab = LevelParts.Icon(spec.Flying);
-			man.m_StartTimeMin = 2f;
-			man.m_StartTimeMax = 4f;
-			man.m_WaitForNextTimeMin = 2f;
-			man.m_WaitForNextTimeMax = 5f;
+			// a manager per type (it flies one), all on this object whose children LevelScript clears; first flights 3 s apart
+			int n = spec.Flying.Count;
+			for (int k = 0; k < n; k++)
+			{
+				BackObjectsManScript man = Add<BackObjectsManScript>(back);
+				man.m_Type = spec.Flying[k];
+				man.ObjectPrefab = LevelParts.Flying(spec.Flying[k]);
+				man.ObjectIconPrefab = LevelParts.Icon(spec.Flying[k]);
+				man.m_StartTimeMin = 2f + 3f * k;
+				man.m_StartTimeMax = 4f + 3f * k;
+				man.m_WaitForNextTimeMin = 2f + 3f * (n - 1);
+				man.m_WaitForNextTimeMax = 5f + 3f * (n - 1);
+			}
 		}
 		GameObject parameters = BuildParams(spec);
 		GameObject logic = BuildLogic();
@@ -430,11 +445,13 @@ public static class Levels
 		Add<AndroidPoseOverride>(hud.m_PauseBtn.gameObject).overrides = new[] {
 			new AndroidPoseOverride.AndroidOverrides { resolution = R480, multiplier = new Vector2(1.5f, 1.66f) },
 			new AndroidPoseOverride.AndroidOverrides { resolution = R720, multiplier = new Vector2(2.25f, 2.66f) } };
-		Add<PanPoseHDFix>(hud.m_PauseBtn.gameObject).multiplier = new Vector2(1.5f, 1.66f);
 		hud.m_HudRestartBtn = Button("HudRestartBtn", h);
 		Place(hud.m_HudRestartBtn, 260, 460);
-		Add<PanPoseFix>(hud.m_HudRestartBtn.gameObject).multiplier = new Vector2(1.5f, 1.66f);
-		Add<PanPoseSuperHDFix>(hud.m_HudRestartBtn.gameObject).multiplier = new Vector2(2.25f, 2.66f);
+		// 480x800 by PanPoseFix, 720x1280 by PanPoseHDFix (one fix a screen, as for the pause button)
+		PanPoseFix restartFix = Add<PanPoseFix>(hud.m_HudRestartBtn.gameObject);
+		restartFix.multiplier = new Vector2(1.5f, 1.66f);
+		restartFix.includeHD = false;
+		Add<PanPoseHDFix>(hud.m_HudRestartBtn.gameObject).multiplier = new Vector2(2.25f, 2.66f);
 
 		LText("LevelCaption", h, "HUD_LEVEL");
 		hud.m_LevelText = Text("LevelText", h);
@@ -452,7 +469,6 @@ public static class Levels
 		Add<AndroidSizeOverride>(hud.m_ProgressBar.gameObject).overrides = new[] {
 			new AndroidSizeOverride.AndroidOverrides { resolution = R480, toSmall = false },
 			new AndroidSizeOverride.AndroidOverrides { resolution = R720, toSmall = false, isScale = true } };
-		Add<PanSizeHDFix>(hud.m_ProgressBar.gameObject).toSmall = false;
 		Add<PanSizeSuperHDFix>(hud.m_ProgressBar.gameObject).toSmall = false;
 		level.AvatarPlate = Sprite("AvatarPlate", h);
 		BuildHudStacks(t);

@@ -15,9 +15,11 @@ public static class Scenes
 		Levels.Register();
 	}
 
-	// Sets the screen, registers the scenes, loads the first scene, one frame later the menu, and lets it settle.
+	// Seeds Random (a session plays the same every time), sets the screen, registers the scenes, loads the first scene,
+	// one frame later the menu, and lets it settle.
 	public static void Start(int width = 320, int height = 480)
 	{
+		UnityEngine.Random.InitState(7);
 		Screen.SetResolution(width, height);
 		RegisterAll();
 		Engine.LoadScene(Boot);

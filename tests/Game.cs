@@ -21,6 +21,8 @@ public sealed class Game : IDisposable
 		Console.SetError(m_Log);
 		Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "cannonball-test-" + Guid.NewGuid().ToString("N") + ".prefs");
 		Engine.Reset();
+		INABManager.Reset();
+		UnityEngine.Random.InitState(7);
 		PlayerPrefs.FilePath = Prefs;
 		Host = new Host(m_Log);
 		if (start)
@@ -69,6 +71,24 @@ public sealed class Game : IDisposable
 
 	public void Wait(float seconds) { Host.Wait(seconds); }
 
+	// frames until the menu state is state (at most seconds)
+	public void WaitFor(string state, float seconds = 10f)
+	{
+		for (int i = (int)(seconds * 60); i > 0 && State != state; i--)
+			Engine.Frame();
+		Assert.True(State == state, "not " + state + "\n" + Screen);
+	}
+
+	// the first level played to its complete screen: three throws knock out its three cubes (700, two stars)
+	public void CompleteFirstLevel()
+	{
+		Play(0, 0);
+		Throw(90);
+		Throw(160);
+		Throw(230);
+		WaitFor("LevelComplete");
+	}
+
 	// main menu -> theme list -> the theme's level select -> the level, its tutorial skipped (double tap)
 	public void Play(int theme, int level, bool skipTutorial = true)
 	{
@@ -96,6 +116,19 @@ public sealed class Game : IDisposable
 		Host.Wait(fly);
 	}
 
+	// a high throw timed to meet the object flying behind the table (named name) as it passes the middle
+	public void ThrowAtFlying(string name)
+	{
+		GameObject flying = null;
+		for (int i = 0; i < 900 && (flying == null || flying.transform.position.x < -1.25f); i++)
+		{
+			Engine.Frame();
+			flying = GameObject.Find(name);
+		}
+		Host.Drag(160, 150, 160, 440, 0.2f);
+		Host.Wait(2.5f);
+	}
+
 	// throws until the level ends (complete or game over screen) or maxThrows
 	public void ThrowAll(float x = 160, int maxThrows = 12)
 	{
@@ -103,8 +136,6 @@ public sealed class Game : IDisposable
 			Throw(x, 3f);
 		Host.Wait(4f);
 	}
-
-	public string Pref(string key) { return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetString(key, PlayerPrefs.GetInt(key, 0).ToString()) : null; }
 
 	public void Dispose()
 	{

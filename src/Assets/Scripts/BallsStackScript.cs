@@ -253,6 +253,7 @@ public class BallsStackScript : MonoBehaviour
 		}
 		
 		m_Balls.Clear();
+		m_State = AnimState.Inactive;
 		
 		for (int i = 0; i < ballIndices.Length; ++i) {
 			if (i == 0) {

@@ -86,9 +86,10 @@ public class EventManScript : MonoBehaviour
 	public void OnBlockEvent(BlockScript.eBlockEvent e, BlockScript.eBlockShape shape, BaseBonusScript.eBonusType bonus)
 	{
 		// a touched block stays; out, destroyed and activated gift blocks leave the table
+		// (but the light block, activated without a shape by LevelScript.GiveBonus, stays until it is out)
 		if (e != BlockScript.eBlockEvent.eBE_OutBlock &&
 			e != BlockScript.eBlockEvent.eBE_DestroySimpleBlock &&
-			e != BlockScript.eBlockEvent.eBE_ActivateGiftBlock)
+			(e != BlockScript.eBlockEvent.eBE_ActivateGiftBlock || shape == BlockScript.eBlockShape.eBS_Other))
 			return;
 		if (!m_bLevelActive || InTutorial())
 			return;

@@ -64,13 +64,19 @@ public class AvalonLocalization : AvalonSingletonMonoBehaviourAuto<AvalonLocaliz
 		m_CurrentLanguage = KnownLanguage(lang);
 		PlayerPrefs.SetString(c_LanguagePref, m_CurrentLanguage);
 
-		Object[] behaviours = FindObjectsOfType(typeof(MonoBehaviour));
-		foreach (Object o in behaviours)
+		// hidden menus too (the main menu while the settings show): every scene root's tree, inactive parts included
+		foreach (Object o in FindObjectsOfType(typeof(Transform)))
 		{
-			ILocalized localized = o as ILocalized;
-			if (localized != null)
+			Transform root = (Transform)o;
+			if (root.parent != null)
+				continue;
+			foreach (Component c in root.GetComponentsInChildren(typeof(MonoBehaviour), true))
 			{
-				localized.Localize();
+				ILocalized localized = c as ILocalized;
+				if (localized != null)
+				{
+					localized.Localize();
+				}
 			}
 		}
 	}

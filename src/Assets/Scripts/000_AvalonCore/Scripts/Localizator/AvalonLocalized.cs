@@ -13,10 +13,11 @@ public class AvalonLocalized : MonoBehaviour, ILocalized
 
 	public void Localize()
 	{
-		SpriteText text = gameObject.GetComponentInChildren<SpriteText>();
-		if (text != null)
+		// also while hidden (a language switched on another menu)
+		SpriteText[] texts = gameObject.GetComponentsInChildren<SpriteText>(true);
+		if (texts.Length > 0)
 		{
-			text.Text = AvalonLocalization.instance.GetString(tag);
+			texts[0].Text = AvalonLocalization.instance.GetString(tag);
 		}
 	}
 }
