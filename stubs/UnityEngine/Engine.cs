@@ -132,6 +132,7 @@ namespace UnityEngine
 				s_PendingStart.RemoveAll(b => ready.Contains(b));
 				foreach (MonoBehaviour b in ready)
 					if (!b.m_Destroyed && !b.m_Started && Live(b)) { b.m_Started = true; if (Call(b, "Start") is IEnumerator e) StartCoroutine(b, e, null); }
+					else if (!b.m_Destroyed && !b.m_Started) s_PendingStart.Add(b);	// deactivated by an earlier Start: starts once active again
 			}
 		}
 
