@@ -382,17 +382,21 @@ public class JobTests
 			g.Host.Click(10, 10);
 			Assert.Equal("BallAsBlock", ball.tag);
 			g.Wait(0.2f);
+			Assert.True(LevelScript.Instance.m_TutorialState);
 			Assert.Equal("Replica", GameObject.Find("PandaSprite").GetComponent<SuperSprite>().AnimName);
-			g.Wait(0.6f);
-			g.Host.Click(10, 10);
-			g.Host.Click(10, 10);
+			g.Wait(4f);
 			Assert.False(LevelScript.Instance.m_TutorialState);
 			Assert.True(Profile.IsTutorialShown(0, 0));
 
-			g.Wait(1.5f);
 			g.Tap("PauseBtn", 0.2f);
-			g.Tap("HelpBtn", 3f);
+			Assert.True(g.Host.Tap("HelpBtn"));
+			for (int i = 0; i < 300 && !(LevelScript.Instance != null && LevelScript.Instance.m_TutorialState); i++)
+				Engine.Frame();
 			Assert.True(LevelScript.Instance.m_TutorialState);
+			g.Wait(0.5f);
+			g.Host.Click(10, 10);
+			g.Host.Click(10, 10);
+			Assert.False(LevelScript.Instance.m_TutorialState);
 		}
 	}
 
