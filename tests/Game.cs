@@ -15,11 +15,11 @@ public sealed class Game : IDisposable
 	readonly TextWriter m_Out = Console.Out, m_Err = Console.Error;
 
 	// start: register the scenes and show the main menu (else only a fresh engine and profile file)
-	public Game(bool start = true, int width = 320, int height = 480, string prefs = null)
+	public Game(bool start = true, int width = 320, int height = 480)
 	{
 		Console.SetOut(m_Log);
 		Console.SetError(m_Log);
-		Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "cannonball-test-" + Guid.NewGuid().ToString("N") + ".prefs");
+		Prefs = Path.Combine(Path.GetTempPath(), "cannonball-test-" + Guid.NewGuid().ToString("N") + ".prefs");
 		Engine.Reset();
 		INABManager.Reset();
 		UnityEngine.Random.InitState(7);
@@ -30,13 +30,16 @@ public sealed class Game : IDisposable
 	}
 
 	// the program ends and starts again on the same profile file
-	public void Restart(int width = 320, int height = 480)
+	public void Restart()
 	{
 		Engine.Reset();
 		PlayerPrefs.FilePath = Prefs;
 		Host = new Host(m_Log);
-		Scenes.Start(width, height);
+		Scenes.Start();
 	}
+
+	public static ProfileManScript Profile { get { return ProfileManScript.GetInstance(); } }
+	public static int Occurrences(string text, string part) { return text.Split(new[] { part }, StringSplitOptions.None).Length - 1; }
 
 	public string Log { get { return m_Log.ToString(); } }
 	public string Screen { get { return Host.ScreenText(); } }
@@ -90,7 +93,7 @@ public sealed class Game : IDisposable
 	}
 
 	// main menu -> theme list -> the theme's level select -> the level, its tutorial skipped (double tap)
-	public void Play(int theme, int level, bool skipTutorial = true)
+	public void Play(int theme, int level)
 	{
 		if (State == "MainMenu") Tap("Play", 1f);
 		if (State == "ThemeSelect")
@@ -101,7 +104,7 @@ public sealed class Game : IDisposable
 		Assert.Equal("LevelSelect", State);
 		Tap((level + 1).ToString(), 3f);
 		Assert.Equal("Hud", State);
-		if (skipTutorial && LevelScript.Instance.m_TutorialState)
+		if (LevelScript.Instance.m_TutorialState)
 		{
 			Host.Click(10, 10);
 			Host.Click(10, 10);

@@ -1,16 +1,12 @@
 // One short test a job of ../shared/jobs.md: each plays it through the example's scenes and the host's commands,
 // and asserts what the player sees or what the profile keeps.
 using System;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class JobTests
 {
-	static ProfileManScript Profile { get { return ProfileManScript.GetInstance(); } }
-
-	static int Occurrences(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
-
 	[Fact]
 	public void Job01_StartCreatesTheProfileShowsTheMainMenuAndPlaysMusic()
 	{
@@ -345,7 +341,7 @@ public class JobTests
 		}
 	}
 
-	[Fact(Skip = "blocker: AvalonLocalized localizes only in Start (/work/blockers.txt)")]
+	[Fact]
 	public void Job15_TextsAndLocalizedButtonsFollowTheChosenLanguage()
 	{
 		using (Game g = new Game())
@@ -408,7 +404,7 @@ public class JobTests
 			g.Tap("Achievements", 0.1f);
 			g.Tap("Leaderboard", 0.1f);
 			Assert.Equal("MainMenu", g.State);
-			Assert.True(Occurrences(g.Log, "Gpg SignIn: no sign-in service") >= 3);
+			Assert.Equal(3, Occurrences(g.Log, "Gpg SignIn: no sign-in service"));
 
 			InAppManagerScript store = InAppManagerScript.Instance;
 			Assert.False(store.CanMakePayments);
@@ -494,8 +490,19 @@ public class JobTests
 
 			Material sky = GameObject.Find("Background").renderer.material;
 			Vector2 offset = sky.mainTextureOffset;
+			g.Host.Click(10, 10);
+			g.Host.Click(10, 10);
 			g.Wait(1f);
 			Assert.NotEqual(offset, sky.mainTextureOffset);
+
+			GameObject ball = LevelScript.Instance.BallObject;
+			Renderer shadow = ball.GetComponentInChildren<ShadowScript>().renderer;
+			Assert.False(shadow.enabled);
+			g.Host.Drag(160, 150, 160, 300, 0.2f);
+			for (int i = 0; i < 60 && ball.transform.position.z < 9f; i++)
+				Engine.Frame();
+			Assert.True(shadow.enabled);
+			Assert.Equal(0f, shadow.transform.position.y, 1);
 		}
 	}
 

@@ -2,6 +2,7 @@
 // and the pause panel's buttons, and the store's paid branch (the failing one is job 17's).
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class MenuTests
 {
@@ -76,7 +77,7 @@ public class MenuTests
 			g.Tap(button, 3f);
 			Assert.Equal(state, g.State);
 			Assert.Equal(scene, Application.loadedLevelName);
-			Assert.Equal(restarts, ProfileManScript.GetInstance().GetLevelInfo(0, 0).RestartsCount);
+			Assert.Equal(restarts, Profile.GetLevelInfo(0, 0).RestartsCount);
 		}
 	}
 
@@ -94,7 +95,7 @@ public class MenuTests
 			Assert.Equal(state, g.State);
 			Assert.Equal(1f, Time.timeScale);
 			Assert.Equal(tutorial, LevelScript.Instance != null && LevelScript.Instance.m_TutorialState);
-			Assert.Equal(restarts, ProfileManScript.GetInstance().GetLevelInfo(0, 0).RestartsCount);
+			Assert.Equal(restarts, Profile.GetLevelInfo(0, 0).RestartsCount);
 			Assert.Equal(state == "LevelSelect" ? 1 : 0, PlayerPrefs.GetInt("Profile0_Achieve_EscapeFromLevel", 0));
 		}
 	}
@@ -116,7 +117,7 @@ public class MenuTests
 			g.Tap(button, 2f);
 			string opened = "";
 			for (int t = 0; t < 5; t++)
-				if (ProfileManScript.GetInstance().GetThemeStatus(t) == ProfileManScript.ThemeStatus.Opened)
+				if (Profile.GetThemeStatus(t) == ProfileManScript.ThemeStatus.Opened)
 					opened += t;
 			Assert.Equal(open, opened);
 			Assert.Equal("LevelSelect", g.State);

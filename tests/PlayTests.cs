@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Game;
 using BT = BaseBonusScript.eBonusType;
 
 public class PlayTests
@@ -67,14 +68,14 @@ public class PlayTests
 		using (Game g = new Game())
 		{
 			int opened; bool updated;
-			ProfileManScript.GetInstance().UpdateLevelResult(0, 0, ProfileManScript.LevelStatus.Complete, 100, out opened, out updated);
+			Profile.UpdateLevelResult(0, 0, ProfileManScript.LevelStatus.Complete, 100, out opened, out updated);
 			g.Play(0, 1);
 			Hit(block, power, fire);
 			g.Wait(0.1f);
 			GameObject go = GameObject.Find(block);
 			Assert.Equal(material, go != null ? go.renderer.material.name : null);
 			Assert.Equal(score, Level.GetScore());
-			Assert.Equal(score > 0 ? 1 : 0, ProfileManScript.GetInstance().GetStats().BlocksDestroyed);
+			Assert.Equal(score > 0 ? 1 : 0, Profile.GetStats().BlocksDestroyed);
 		}
 	}
 
@@ -97,7 +98,7 @@ public class PlayTests
 			g.Wait(0.4f);
 			Assert.True(block == null);
 			Assert.Equal(100, Level.GetScore());
-			Assert.Equal(1, ProfileManScript.GetInstance().GetStats().Cubes);
+			Assert.Equal(1, Profile.GetStats().Cubes);
 		}
 	}
 
@@ -196,8 +197,8 @@ public class PlayTests
 	{
 		using (Game g = new Game())
 		{
-			ProfileManScript.GetInstance().SetTrophy(0, BackObjectsListScript.Types.Forest_Bee, true);
-			ProfileManScript.GetInstance().SetTrophy(0, BackObjectsListScript.Types.Forest_Butterfly, true);
+			Profile.SetTrophy(0, BackObjectsListScript.Types.Forest_Bee, true);
+			Profile.SetTrophy(0, BackObjectsListScript.Types.Forest_Butterfly, true);
 			GameManScript.Instance.EnterTrophyLevel(0);
 			g.WaitFor("Hud");
 			g.Wait(1f);
@@ -246,7 +247,7 @@ public class PlayTests
 		using (Game g = new Game())
 		{
 			g.Play(0, 0);
-			ProfileManScript.Stats stats = ProfileManScript.GetInstance().GetStats();
+			ProfileManScript.Stats stats = Profile.GetStats();
 			var fields = typeof(ProfileManScript.Stats).GetFields();
 			Dictionary<string, int> before = new Dictionary<string, int>();
 			foreach (var f in fields)

@@ -1,14 +1,12 @@
 // Rules of the profile and the level results: what a result keeps, what it opens (levels, themes, the trophy level),
 // stars from the score, the skip offer, where Next leads, and what a new profile version or a reset keeps.
-using System;
 using UnityEngine;
 using Xunit;
+using static Game;
 using LS = ProfileManScript.LevelStatus;
 
 public class ProfileTests
 {
-	static ProfileManScript Profile { get { return ProfileManScript.GetInstance(); } }
-
 	static bool Result(int theme, int level, int stars, int score)
 	{
 		int opened;
@@ -196,6 +194,4 @@ public class ProfileTests
 			Assert.Equal(before + 1, Occurrences(g.Log, "AchieveID: Credits"));
 		}
 	}
-
-	static int Occurrences(string text, string part) { return text.Split(new[] { part }, StringSplitOptions.None).Length - 1; }
 }
