@@ -10,7 +10,7 @@ public class Host
 {
 	static readonly string[] s_ObjectTags = { "Block", "LightBlock", "Ball", "BallAsBlock", "BackObject" };
 	readonly TextWriter m_Out;
-	public bool Quit;
+	bool m_Quit;
 
 	public Host(TextWriter output = null) { m_Out = output ?? Console.Out; }
 
@@ -114,8 +114,6 @@ public class Host
 		return sb.ToString();
 	}
 
-	public void PrintScreen() { m_Out.Write(ScreenText()); }
-
 	// an object's name as shown and tapped: without the "(Clone)" Instantiate adds
 	public static string ShownName(GameObject go) { return go.name.Replace("(Clone)", ""); }
 
@@ -154,8 +152,8 @@ public class Host
 					if (a[1] == "escape") { KeyEscape(); return; }
 					break;
 				case "wait": Wait(P(a[1])); return;
-				case "screen": PrintScreen(); return;
-				case "quit": Quit = true; return;
+				case "screen": m_Out.Write(ScreenText()); return;
+				case "quit": m_Quit = true; return;
 			}
 		}
 		catch (IndexOutOfRangeException) { }
@@ -167,7 +165,7 @@ public class Host
 	public void Run(TextReader input)
 	{
 		string line;
-		while (!Quit && (line = input.ReadLine()) != null)
+		while (!m_Quit && (line = input.ReadLine()) != null)
 			Execute(line);
 	}
 }

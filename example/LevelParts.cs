@@ -9,7 +9,7 @@ using OT = BackObjectsListScript.Types;
 
 public static class LevelParts
 {
-	public static GameObject Ball, HeavyBall, BigBall, DoubleBall, TripleBall, GlassBall, AcidBall, ClayBall, Bomb, TripleFire, FirePart;
+	public static GameObject Ball, HeavyBall, BigBall, DoubleBall, TripleBall, GlassBall, AcidBall, ClayBall, Bomb, TripleFire;
 	public static GameObject ScoreBonus, ScoreX2Bonus, ExtraBallBonus, ExplosionBonus, LightsOutBonus, LightBonus, RandomBonus;
 	public static GameObject Wood, Stone, Glass, Ice;
 	public static GameObject Puff, Sparks, Shatter, Explosion, BlockBreak;
@@ -158,8 +158,8 @@ public static class LevelParts
 		BigBall = MakeBall<BallScript>("BigBall", BT.eBonus_BigBall, "BALL_BIG", 0.45f, 2f, 1.5f).gameObject;
 		GlassBall = MakeBall<BallScript>("GlassBall", BT.eBonus_GlassBall, "BALL_GLASS", 0.25f, 0.6f, 3f).gameObject;
 		AcidBall = Burning("AcidBall", BT.eBonus_AcidBall, "BALL_ACID", "AcidDrops");
-		FirePart = Burning("FireBall", BT.eBonus_TrippleFireBall, "BALL_FIRE", "Flames");
-		TripleFire = Splitting("TripleFireBall", BT.eBonus_TrippleFireBall, "BALL_TRIPLE_FIRE", FirePart, 3, 12f);
+		GameObject firePart = Burning("FireBall", BT.eBonus_TrippleFireBall, "BALL_FIRE", "Flames");
+		TripleFire = Splitting("TripleFireBall", BT.eBonus_TrippleFireBall, "BALL_TRIPLE_FIRE", firePart, 3, 12f);
 		DoubleBall = Splitting("DoubleBall", BT.eBonus_DoubleSimpleBall, "BALL_DOUBLE", Ball, 2, 8f);
 		TripleBall = Splitting("TripleBall", BT.eBonus_TripleSimpleBall, "BALL_TRIPLE", Ball, 3, 12f);
 

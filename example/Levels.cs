@@ -100,7 +100,6 @@ public static class Levels
 
 	static readonly Vector3 TableCenter = V(0, -0.5f, 10), BallOrigin = V(0, 1.5f, -2);
 	static Camera s_UiCamera;	// the scene being built's camera of the screens
-	static readonly AndroidFixes.Resolutions R480 = AndroidFixes.Resolutions.r_480_800, R720 = AndroidFixes.Resolutions.r_720_1280;
 
 	static void Build(Spec spec)
 	{
@@ -141,7 +140,7 @@ public static class Levels
 	{
 		GameObject world = Root("World");
 		Transform w = world.transform;
-		Camera cam = MainCamera(V(0, 3, -6), null, 60f, w);
+		Camera cam = MainCamera(V(0, 3, -6), w);
 		Add<CameraFovCorrectionScript>(cam.gameObject);
 		s_UiCamera = Add<Camera>(Obj("UiCamera", w, "UiCamera", V(0, 0, -30)));
 
@@ -286,7 +285,8 @@ public static class Levels
 		Add<AchStackScript>(Obj("AchStack", r, null, V(0, 5, 2))).MsgPrefabs = LevelParts.Achievements;
 
 		GameObject panda = Obj("Panda", r, "Avatar", V(1.2f, 1.2f, -2));
-		Add<AvatarScript>(panda).m_Sprite = Add<SuperSprite>(Obj("PandaSprite", panda.transform));
+		Add<AvatarScript>(panda);
+		Add<SuperSprite>(Obj("PandaSprite", panda.transform));
 		return root;
 	}
 
@@ -388,21 +388,6 @@ public static class Levels
 		return Add<AudioSourceHelperScript>(go);
 	}
 
-	static UIButton Btn(string name, Transform parent, string key)
-	{
-		UIButton b = Button(name, parent);
-		Add<AvalonLocalized>(b.gameObject).tag = key;
-		Text(name + "Caption", b.transform);
-		return b;
-	}
-
-	static SpriteText LText(string name, Transform parent, string key)
-	{
-		SpriteText t = Text(name, parent, key);
-		Add<AvalonLocalized>(t.gameObject).tag = key;
-		return t;
-	}
-
 	// The level's MenuContainerScript with its screens, and the fade control.
 	static GameObject BuildMenus(LevelScript level)
 	{
@@ -453,10 +438,10 @@ public static class Levels
 		restartFix.includeHD = false;
 		Add<PanPoseHDFix>(hud.m_HudRestartBtn.gameObject).multiplier = new Vector2(2.25f, 2.66f);
 
-		LText("LevelCaption", h, "HUD_LEVEL");
+		LocalText("LevelCaption", h, "HUD_LEVEL");
 		hud.m_LevelText = Text("LevelText", h);
 		Add<PanFontFix>(hud.m_LevelText.gameObject).charactersize = 0.12f;
-		LText("ScoreCaption", h, "HUD_SCORE");
+		LocalText("ScoreCaption", h, "HUD_SCORE");
 		hud.m_ScoreText = Text("ScoreText", h, "0");
 		Add<AndroidFontOverride>(hud.m_ScoreText.gameObject).overrides = new[] {
 			new AndroidFontOverride.AndroidOverrides { resolution = R480, charactersize = 1.5f, maxWidth = 200 },
@@ -480,11 +465,11 @@ public static class Levels
 		Place(hud.m_PausePanel, 160, 240).ResolutionFlag = 1;
 		hud.m_PausePanel.GetTransition(0).animParams[0].vec = V(0, -480, 0);
 		hud.m_PausePanel.GetTransition(1).animParams[0].vec2 = V(0, -480, 0);
-		LText("PauseTitle", p, "PAUSE_TITLE");
-		hud.m_PlayBtn = Btn("PlayBtn", p, "PAUSE_RESUME");
-		hud.m_RestartBtn = Btn("RestartBtn", p, "PAUSE_RESTART");
-		hud.m_HelpBtn = Btn("HelpBtn", p, "PAUSE_HELP");
-		hud.m_LevelSelectBtn = Btn("LevelSelectBtn", p, "PAUSE_LEVEL_SELECT");
+		LocalText("PauseTitle", p, "PAUSE_TITLE");
+		hud.m_PlayBtn = LocalButton("PlayBtn", p, "PAUSE_RESUME");
+		hud.m_RestartBtn = LocalButton("RestartBtn", p, "PAUSE_RESTART");
+		hud.m_HelpBtn = LocalButton("HelpBtn", p, "PAUSE_HELP");
+		hud.m_LevelSelectBtn = LocalButton("LevelSelectBtn", p, "PAUSE_LEVEL_SELECT");
 		hud.m_SfxStateButton = Toggle("Sfx", p, "SOUND");
 		hud.m_MusicStateButton = Toggle("Music", p, "MUSIC");
 		return go;
@@ -494,7 +479,7 @@ public static class Levels
 	static GUIStateButton Toggle(string name, Transform parent, string key)
 	{
 		GameObject go = Obj(name, parent);
-		LText(name + "Caption", go.transform, key);
+		LocalText(name + "Caption", go.transform, key);
 		GUIStateButton s = Add<GUIStateButton>(go);
 		s.TrueState = Button(name + "OnBtn", go.transform);
 		s.FalseState = Button(name + "OffBtn", go.transform);
@@ -507,10 +492,10 @@ public static class Levels
 		GUILevelCompleteMenuScript m = Add<GUILevelCompleteMenuScript>(go);
 		Transform t = go.transform;
 		m.RenderCamera = s_UiCamera;
-		LText("CompleteTitle", t, "LEVEL_COMPLETE");
-		m.m_NextLevelBtn = Btn("NextBtn", t, "NEXT");
-		m.m_RestartBtn = Btn("RestartBtn", t, "PAUSE_RESTART");
-		m.m_LevelSelectBtn = Btn("LevelSelectBtn", t, "PAUSE_LEVEL_SELECT");
+		LocalText("CompleteTitle", t, "LEVEL_COMPLETE");
+		m.m_NextLevelBtn = LocalButton("NextBtn", t, "NEXT");
+		m.m_RestartBtn = LocalButton("RestartBtn", t, "PAUSE_RESTART");
+		m.m_LevelSelectBtn = LocalButton("LevelSelectBtn", t, "PAUSE_LEVEL_SELECT");
 		m.m_WaitTime = 0.5f;
 		m.m_ScoreTime = 1f;
 		m.m_AnimatedBox = Obj("Stars", t);
@@ -518,21 +503,21 @@ public static class Levels
 		for (int i = 0; i < 3; i++) m.m_StarLocators[i] = Obj("StarPlace" + (i + 1), m.m_AnimatedBox.transform, null, V(i - 1, 1, -20));
 		m.m_SolidStarPrefab = LevelParts.SolidStar;
 		m.m_EmptyStarPrefab = LevelParts.EmptyStar;
-		m.m_ScoreText = LText("ScoreCaption", t, "HUD_SCORE");
+		m.m_ScoreText = LocalText("ScoreCaption", t, "HUD_SCORE");
 		m.m_ScoreValue = Text("ScoreValue", t);
-		m.m_ScoreImproveText = LText("NewScoreCaption", t, "NEW_RECORD");
+		m.m_ScoreImproveText = LocalText("NewScoreCaption", t, "NEW_RECORD");
 		m.m_ScoreImproveValue = Text("NewScoreValue", t);
-		LText("BestCaption", t, "BEST_SCORE");
+		LocalText("BestCaption", t, "BEST_SCORE");
 		m.m_BestScoreValue = Text("BestScoreValue", t);
-		LText("LevelCaption", t, "HUD_LEVEL");
+		LocalText("LevelCaption", t, "HUD_LEVEL");
 		m.m_LevelValue = Text("LevelValue", t);
-		m.m_NewRecord = LText("NewRecord", t, "NEW_RECORD").gameObject;
+		m.m_NewRecord = LocalText("NewRecord", t, "NEW_RECORD").gameObject;
 		FloatAnimatorScript fl = Add<FloatAnimatorScript>(m.m_NewRecord);
 		fl.StartValue = -0.5f;
 		fl.EndValue = 0;
 		fl.Coef = 2;
 		fl.Duration = 0.5f;
-		m.m_NewThemeOpened = LText("NewThemeOpened", t, "NEW_THEME_OPENED");
+		m.m_NewThemeOpened = LocalText("NewThemeOpened", t, "NEW_THEME_OPENED");
 		m.m_BackObjectPlacement = Obj("ObjectPlace", t);
 		m.m_BackObjectUnknow = LevelParts.UnknownObject;
 		m.m_StarsSounds = new[] { Sound("star_empty", t), Sound("star_1", t), Sound("star_2", t), Sound("star_3", t) };
@@ -551,16 +536,16 @@ public static class Levels
 		GameObject go = Obj("GameOver", parent);
 		GUIGameOverMenuScript m = Add<GUIGameOverMenuScript>(go);
 		Transform t = go.transform;
-		LText("GameOverTitle", t, "GAME_OVER");
-		LText("NoBalls", t, "NO_BALLS");
+		LocalText("GameOverTitle", t, "GAME_OVER");
+		LocalText("NoBalls", t, "NO_BALLS");
 		m.m_WithNextBtnPanel = Obj("WithNext", t);
-		m.m_Next_NextBtn = Btn("NextBtn", m.m_WithNextBtnPanel.transform, "NEXT");
-		m.m_Next_RestartBtn = Btn("RestartBtn", m.m_WithNextBtnPanel.transform, "PAUSE_RESTART");
-		m.m_Next_LevelSelectBtn = Btn("LevelSelectBtn", m.m_WithNextBtnPanel.transform, "PAUSE_LEVEL_SELECT");
+		m.m_Next_NextBtn = LocalButton("NextBtn", m.m_WithNextBtnPanel.transform, "NEXT");
+		m.m_Next_RestartBtn = LocalButton("RestartBtn", m.m_WithNextBtnPanel.transform, "PAUSE_RESTART");
+		m.m_Next_LevelSelectBtn = LocalButton("LevelSelectBtn", m.m_WithNextBtnPanel.transform, "PAUSE_LEVEL_SELECT");
 		m.m_WithoutNextBtnPanel = Obj("WithoutNext", t);
-		m.m_RestartBtn = Btn("RestartBtn", m.m_WithoutNextBtnPanel.transform, "PAUSE_RESTART");
-		m.m_LevelSelectBtn = Btn("LevelSelectBtn", m.m_WithoutNextBtnPanel.transform, "PAUSE_LEVEL_SELECT");
-		LText("LevelCaption", t, "HUD_LEVEL");
+		m.m_RestartBtn = LocalButton("RestartBtn", m.m_WithoutNextBtnPanel.transform, "PAUSE_RESTART");
+		m.m_LevelSelectBtn = LocalButton("LevelSelectBtn", m.m_WithoutNextBtnPanel.transform, "PAUSE_LEVEL_SELECT");
+		LocalText("LevelCaption", t, "HUD_LEVEL");
 		m.m_LevelValue = Text("LevelValue", t);
 		m.AvatarPlate = Sprite("AvatarPlate", t);
 		m.m_ShowingSound = Sound("game_over", t);
@@ -574,13 +559,13 @@ public static class Levels
 		GameObject go = Obj("SkipLevel", parent);
 		GUISkipLevelMenuScript m = Add<GUISkipLevelMenuScript>(go);
 		Transform t = go.transform;
-		LText("SkipTitle", t, "SKIP_LEVEL");
+		LocalText("SkipTitle", t, "SKIP_LEVEL");
 		m.m_WithNextBtnPanel = Obj("WithNext", t);
 		Transform p = m.m_WithNextBtnPanel.transform;
-		m.m_Next_NextBtn = Btn("SkipBtn", p, "SKIP");
-		m.m_Next_RestartBtn = Btn("RestartBtn", p, "PAUSE_RESTART");
-		m.m_Next_LevelSelectBtn = Btn("LevelSelectBtn", p, "PAUSE_LEVEL_SELECT");
-		LText("LevelCaption", t, "HUD_LEVEL");
+		m.m_Next_NextBtn = LocalButton("SkipBtn", p, "SKIP");
+		m.m_Next_RestartBtn = LocalButton("RestartBtn", p, "PAUSE_RESTART");
+		m.m_Next_LevelSelectBtn = LocalButton("LevelSelectBtn", p, "PAUSE_LEVEL_SELECT");
+		LocalText("LevelCaption", t, "HUD_LEVEL");
 		m.m_LevelValue = Text("LevelValue", t);
 		m.AvatarPlate = Sprite("AvatarPlate", t);
 		m.m_ShowingSound = Sound("skip_show", t);

@@ -20,7 +20,6 @@ public static class MenuScene
 	public const string MenuMusic = "menu";
 
 	public static GameObject GameManPrefab;				// the managers: GameMan with ProfileMan, MenuMan, SoundMan, ... as children
-	public static GameObject ContentSwitcherPrefab;		// Resources.Load("ContentSwitcherPrefab")
 	public static TextAsset FontAsset;					// the font of texts that switch content (FontContentSwitcherScript)
 
 	static readonly string[] s_Languages = { "English", "Russian" };
@@ -52,9 +51,7 @@ public static class MenuScene
 
 	static void BuildContentSwitcher()
 	{
-		GameObject go = ResourcePrefab("ContentSwitcherPrefab");
-		ContentSwitcherPrefab = go;
-		ContentSwitchManScript cs = Add<ContentSwitchManScript>(go);
+		ContentSwitchManScript cs = Add<ContentSwitchManScript>(ResourcePrefab("ContentSwitcherPrefab"));
 		cs.Enabled = true;
 		cs.MenuMaterials = new[] { MatInfo("MenuAtlas") };
 		cs.LevelMaterials = new[] { MatInfo("LevelAtlas") };
@@ -148,9 +145,6 @@ public static class MenuScene
 		return go;
 	}
 
-	// resolutions the menu's Android fixes act on
-	static readonly AndroidFixes.Resolutions R480 = AndroidFixes.Resolutions.r_480_800, R720 = AndroidFixes.Resolutions.r_720_1280;
-
 	// The game's first scene: the store (InAppManagerScript keeps itself across loads from its Start, and
 	// ProfileManScript's first-run backup needs it started), before the menu is loaded.
 	static void BuildBoot()
@@ -166,7 +160,7 @@ public static class MenuScene
 	static void Build()
 	{
 		GameObject cams = Root("Cameras");
-		Camera main = MainCamera(V(0, 0, -10), null, 60f, cams.transform);
+		Camera main = MainCamera(V(0, 0, -10), cams.transform);
 		Add<CameraFovCorrectionScript>(main.gameObject);
 		Add<Camera>(Obj("UiCamera", cams.transform, "UiCamera", V(0, 0, -20)));
 		Add<AmbientLightScript>(cams).m_AmbientLight = new Color(0.5f, 0.5f, 0.5f, 1);
@@ -242,9 +236,9 @@ public static class MenuScene
 		Add<PanPoseFix>(m.m_GameCenterAchBtn.gameObject).multiplier = new Vector2(1.1f, 1.1f);
 		m.m_GameCenterScoresBtn = LocalButton("Leaderboard", t, "MENU_LEADERBOARD", V(1, -3, 0));
 		Add<PanPoseHDFix>(m.m_GameCenterScoresBtn.gameObject).multiplier = new Vector2(1.2f, 1.2f);
-		m.m_FacebookBtn = Button("Facebook", t, null, null, V(-1, -4, 0));
+		m.m_FacebookBtn = Button("Facebook", t, V(-1, -4, 0));
 		Add<PanPoseSuperHDFix>(m.m_FacebookBtn.gameObject).multiplier = new Vector2(1.3f, 1.3f);
-		m.m_TwitterBtn = Button("Twitter", t, null, null, V(1, -4, 0));
+		m.m_TwitterBtn = Button("Twitter", t, V(1, -4, 0));
 		Add<PanSizeFixPocketSprite>(m.m_TwitterBtn.gameObject);
 		m.m_FacebookURL = "https://www.facebook.com/cannonball.game";
 		m.m_TwitterURL = "https://twitter.com/cannonball_game";
@@ -516,10 +510,9 @@ public static class MenuScene
 		LocalText("StatsTitle", t, "STATS_TITLE");
 		m.m_BackBtn = LocalButton("Back", t, "BACK");
 		m.m_ScrollList = List("StatsList", t);
-		GUIStatsMenuScript.Stat[] stats = (GUIStatsMenuScript.Stat[])Enum.GetValues(typeof(GUIStatsMenuScript.Stat));
-		m.Stats = new GUIStatsMenuScript.StatText[stats.Length];
-		for (int i = 0; i < stats.Length; i++)
-			m.Stats[i] = new GUIStatsMenuScript.StatText { Stat = stats[i], Text = i < s_StatTexts.Length ? s_StatTexts[i] : stats[i].ToString() };
+		m.Stats = new GUIStatsMenuScript.StatText[s_StatTexts.Length];
+		for (int i = 0; i < s_StatTexts.Length; i++)
+			m.Stats[i] = new GUIStatsMenuScript.StatText { Stat = (GUIStatsMenuScript.Stat)i, Text = s_StatTexts[i] };
 		GameObject item = Prefab("StatItem");
 		Add<UIListItemContainer>(item);
 		GUIStatItem si = Add<GUIStatItem>(item);

@@ -8,20 +8,14 @@ public static class Scenes
 	public const string Boot = "boot";	// the first scene: the store, then the menu
 	public const string Menu = "menu";
 
-	// Registers every scene of the game with the stand-in engine: the menu and the levels.
-	public static void RegisterAll()
-	{
-		MenuScene.Register();
-		Levels.Register();
-	}
-
-	// Seeds Random (a session plays the same every time), sets the screen, registers the scenes, loads the first scene,
-	// one frame later the menu, and lets it settle.
+	// Seeds Random (a session plays the same every time), sets the screen, registers the scenes (the menu, then the levels),
+	// loads the first scene, one frame later the menu, and lets it settle.
 	public static void Start(int width = 320, int height = 480)
 	{
 		UnityEngine.Random.InitState(7);
 		Screen.SetResolution(width, height);
-		RegisterAll();
+		MenuScene.Register();
+		Levels.Register();
 		Engine.LoadScene(Boot);
 		Engine.Frame();
 		Engine.LoadScene(Menu);

@@ -5,8 +5,7 @@ using System.Collections.Generic;
 public class INABResult
 {
 	public bool isSuccess;
-	public string message;
-	public INABResult(bool success, string msg) { isSuccess = success; message = msg; }
+	public INABResult(bool success) { isSuccess = success; }
 }
 
 public class INABPurchase
@@ -47,14 +46,13 @@ public class INABSListener
 public class INABManager
 {
 	public static bool TestStoreAnswersPaid;
-	public static string TestStorePrice = "$0.99";
 	static readonly List<string> s_Bought = new List<string>();
 
-	static INABResult NoStore() { return new INABResult(false, "no store"); }
+	static INABResult NoStore() { return new INABResult(false); }
 
 	public static void initialize(string key)
 	{
-		INABSListener.SetupFinished(TestStoreAnswersPaid ? new INABResult(true, "test store") : NoStore());
+		INABSListener.SetupFinished(TestStoreAnswersPaid ? new INABResult(true) : NoStore());
 	}
 
 	public static void buyProduct(string sku)
@@ -76,8 +74,8 @@ public class INABManager
 	{
 		if (!TestStoreAnswersPaid) { INABSListener.SkuDetailsFail(NoStore()); return; }
 		List<INABSkuDetail> list = new List<INABSkuDetail>();
-		foreach (string sku in inAppSkus) list.Add(new INABSkuDetail { sku = sku, price = TestStorePrice });
-		foreach (string sku in subscriptionSkus) list.Add(new INABSkuDetail { sku = sku, price = TestStorePrice });
+		foreach (string sku in inAppSkus) list.Add(new INABSkuDetail { sku = sku, price = "$0.99" });
+		foreach (string sku in subscriptionSkus) list.Add(new INABSkuDetail { sku = sku, price = "$0.99" });
 		INABSListener.SkuDetails(list);
 	}
 

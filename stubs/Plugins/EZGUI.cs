@@ -9,7 +9,6 @@ public interface IUIObject
 {
 	GameObject gameObject { get; }
 	string name { get; }
-	bool controlIsEnabled { get; set; }
 }
 
 public interface IUIListObject : IUIObject
@@ -48,60 +47,34 @@ public class SpriteRoot : MonoBehaviour, IUseCamera
 
 public class SimpleSprite : SpriteRoot { }
 
-// Play state of a sprite animation: it "plays" for a fixed length of game time.
-class EZAnimClock
-{
-	public int index = -1, frame;
-	public string name;
-	public bool playing;
-	float m_Elapsed;
-
-	public void Play(int i, string n, int f) { index = i; name = n; frame = f; playing = true; m_Elapsed = 0; }
-	// true once, in the frame the animation ends
-	public bool Tick(float length)
-	{
-		if (!playing) return false;
-		m_Elapsed += Time.deltaTime;
-		if (m_Elapsed < length) return false;
-		playing = false;
-		return true;
-	}
-}
-
+// No frames are drawn here, so nothing reads a packed sprite's animation state.
 public class PackedSprite : SpriteRoot
 {
-	public float animLength = 0.5f;
-	readonly EZAnimClock m_Anim = new EZAnimClock();
-
-	public int AnimIndex { get { return m_Anim.index; } }
-	public string AnimName { get { return m_Anim.name; } }
-	public int AnimFrame { get { return m_Anim.frame; } }
-	public bool IsAnimPlaying { get { return m_Anim.playing; } }
-
-	public void PlayAnim(int index, int frame) { m_Anim.Play(index, null, frame); }
-	public void PlayAnim(string name) { m_Anim.Play(-1, name, 0); }
-	public void PauseAnim() { m_Anim.playing = false; }
-	protected void Update() { m_Anim.Tick(animLength); }
+	public void PlayAnim(int index, int frame) { }
+	public void PlayAnim(string name) { }
+	public void PauseAnim() { }
 }
 
+// An animation "plays" for animLength seconds of game time, then the completion delegate runs.
 public class SuperSprite : MonoBehaviour
 {
 	public delegate void AnimCompleteDelegate(SuperSprite sprite);
 	public float animLength = 0.5f;
-	readonly EZAnimClock m_Anim = new EZAnimClock();
 	AnimCompleteDelegate m_Complete;
+	bool m_Playing;
+	float m_Elapsed;
 
-	public int AnimIndex { get { return m_Anim.index; } }
-	public string AnimName { get { return m_Anim.name; } }
-	public bool IsAnimPlaying { get { return m_Anim.playing; } }
+	public string AnimName { get; private set; }
 
-	public void PlayAnim(int index) { m_Anim.Play(index, null, 0); }
-	public void PlayAnim(string name) { m_Anim.Play(-1, name, 0); }
-	public void StopAnim() { m_Anim.playing = false; }
+	public void PlayAnim(int index) { PlayAnim(null); }
+	public void PlayAnim(string name) { AnimName = name; m_Playing = true; m_Elapsed = 0; }
+	public void StopAnim() { m_Playing = false; }
 	public void SetAnimCompleteDelegate(AnimCompleteDelegate d) { m_Complete = d; }
 	protected void Update()
 	{
-		if (m_Anim.Tick(animLength) && m_Complete != null) m_Complete(this);
+		if (!m_Playing || (m_Elapsed += Time.deltaTime) < animLength) return;
+		m_Playing = false;
+		if (m_Complete != null) m_Complete(this);
 	}
 }
 
@@ -150,16 +123,10 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 	public string[] states = { "On", "Off" };
 	int m_State;
 
-	public int StateNum { get { return m_State; } }
 	public string StateName { get { return states.Length > 0 ? states[m_State] : null; } }
 	public int GetStateIndex(string s) { return Array.IndexOf(states, s); }
-	public void SetToggleState(int s)
-	{
-		int n = states.Length;
-		m_State = n > 0 ? ((s % n) + n) % n : 0;
-	}
 	// a tap moves to the next state before the delegates run
-	protected override void OnTapped() { SetToggleState(m_State + 1); }
+	protected override void OnTapped() { m_State = states.Length > 0 ? (m_State + 1) % states.Length : 0; }
 }
 
 public class UIProgressBar : SpriteRoot

@@ -4,9 +4,7 @@ using UnityEngine;
 
 public class UIListItemContainer : MonoBehaviour, IUIListObject
 {
-	bool m_Enabled = true;
 	public int Index { get; set; }
-	public bool controlIsEnabled { get { return m_Enabled; } set { m_Enabled = value; } }
 	public void AddChild(GameObject go) { if (go.transform.parent != transform) go.transform.parent = transform; }
 }
 
@@ -27,7 +25,7 @@ public class UIScrollList : MonoBehaviour
 	public float ScrollPosition
 	{
 		get { return m_Pos; }
-		set { m_Scrolling = false; m_Pos = Clamp01(value); }
+		set { m_Scrolling = false; m_Pos = Mathf.Clamp01(value); }
 	}
 
 	public IUIListObject GetItem(int i) { return i >= 0 && i < m_Items.Count ? m_Items[i] : null; }
@@ -97,13 +95,12 @@ public class UIScrollList : MonoBehaviour
 	}
 
 	float ItemPosition(int index) { return m_Items.Count > 1 ? (float)index / (m_Items.Count - 1) : 0; }
-	static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
 
 	protected void Update()
 	{
 		if (!m_Scrolling) return;
 		m_ScrollElapsed += Time.deltaTime;
-		float t = Clamp01(m_ScrollElapsed / m_ScrollTime);
+		float t = Mathf.Clamp01(m_ScrollElapsed / m_ScrollTime);
 		m_Pos = m_ScrollFrom + (m_ScrollTo - m_ScrollFrom) * t;
 		if (t >= 1) m_Scrolling = false;
 	}

@@ -1,10 +1,10 @@
 // Stand-in for the EZ GUI asset's panels, transitions and screen placement (Above and Beyond Software), which cannot be had here.
 using UnityEngine;
 
-public class UIPanelManager : MonoBehaviour
+public static class UIPanelManager
 {
-	// SHOW_IN / HIDE_IN come from the studio's modified copy (not in stock EZ GUI)
-	public enum SHOW_MODE { BringInForward, BringInBack, DismissForward, DismissBack, SHOW_IN, HIDE_IN }
+	// SHOW_IN / HIDE_IN come from the studio's modified copy (not in stock EZ GUI); the game uses no other mode
+	public enum SHOW_MODE { SHOW_IN, HIDE_IN }
 }
 
 [System.Serializable]
@@ -19,35 +19,25 @@ public class EZTransition
 	public AnimParams[] animParams = { new AnimParams() };
 }
 
-// Transitions 0..3 are the stock BringInForward, BringInBack, DismissForward, DismissBack;
 // SHOW_IN runs transition 0 and HIDE_IN transition 1 (HudScript scales 0 as "in" and 1 as "out").
 // Nothing is animated: a transition ends at the panel's next Update (at once if the panel is not active in the hierarchy).
 public class UIPanelBase : MonoBehaviour
 {
 	public delegate void TransitionCompleteDelegate(UIPanelBase panel, EZTransition transition);
 
-	public EZTransition[] transitions = { new EZTransition(), new EZTransition(), new EZTransition(), new EZTransition() };
+	public EZTransition[] transitions = { new EZTransition(), new EZTransition() };
 	TransitionCompleteDelegate m_TempDelegates;
 	EZTransition m_Running;
 	bool m_HideAtEnd;
 
-	public bool IsTransitioning { get { return m_Running != null; } }
-	public EZTransition GetTransition(int index) { return index >= 0 && index < transitions.Length ? transitions[index] : null; }
+	public EZTransition GetTransition(int index) { return transitions[index]; }
 	public void AddTempTransitionDelegate(TransitionCompleteDelegate d) { m_TempDelegates += d; }
 
 	public void StartTransition(UIPanelManager.SHOW_MODE mode)
 	{
 		if (m_Running != null) EndTransition();
-		int index;
-		switch (mode)
-		{
-			case UIPanelManager.SHOW_MODE.SHOW_IN: index = 0; break;
-			case UIPanelManager.SHOW_MODE.HIDE_IN: index = 1; break;
-			default: index = (int)mode; break;
-		}
-		m_HideAtEnd = mode == UIPanelManager.SHOW_MODE.DismissForward || mode == UIPanelManager.SHOW_MODE.DismissBack
-			|| mode == UIPanelManager.SHOW_MODE.HIDE_IN;
-		m_Running = GetTransition(index) ?? new EZTransition();
+		m_HideAtEnd = mode == UIPanelManager.SHOW_MODE.HIDE_IN;
+		m_Running = transitions[m_HideAtEnd ? 1 : 0] ?? new EZTransition();
 		if (!m_HideAtEnd) gameObject.SetActive(true);
 		if (!gameObject.activeInHierarchy) EndTransition();
 	}
@@ -74,7 +64,6 @@ public class UIPanel : UIPanelBase { }
 public class EZScreenPlacement : MonoBehaviour
 {
 	public Vector3 screenPos;
-	public Camera renderCamera;
 	public int ResolutionFlag;
 
 	// studio addition: scale of the screen width against the 320-px design width when the flag is set
@@ -85,7 +74,7 @@ public class EZScreenPlacement : MonoBehaviour
 
 	public void PositionOnScreen()
 	{
-		Camera cam = renderCamera ? renderCamera : Camera.main;
+		Camera cam = Camera.main;
 		if (!cam) return;
 		Ray ray = cam.ScreenPointToRay(new Vector3(screenPos.x, screenPos.y, 0));
 		Vector3 d = ray.direction, f = cam.transform.forward;

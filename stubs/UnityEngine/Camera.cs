@@ -1,12 +1,9 @@
-// Stand-in for Unity's engine Camera (perspective/orthographic projection only; Unity is not available here).
+// Stand-in for Unity's engine Camera (perspective projection only; Unity is not available here).
 namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public float fov = 60, nearClipPlane = 0.3f, farClipPlane = 1000, orthographicSize = 5;
-		public bool orthographic;
-		public float fieldOfView { get => fov; set => fov = value; }
-		public float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1;
+		public float fov = 60, nearClipPlane = 0.3f;
 
 		public static Camera main
 		{
@@ -25,11 +22,11 @@ namespace UnityEngine
 		}
 		public static Camera mainCamera => main;
 
-		// Half extents of the view at depth 1 (perspective) or absolute (orthographic).
+		// Half extents of the view at that depth.
 		Vector2 HalfView(float depth)
 		{
-			float h = orthographic ? orthographicSize : Mathf.Tan(fov * 0.5f * Mathf.Deg2Rad) * depth;
-			return new Vector2(h * aspect, h);
+			float h = Mathf.Tan(fov * 0.5f * Mathf.Deg2Rad) * depth;
+			return new Vector2(Screen.height > 0 ? h * Screen.width / Screen.height : h, h);
 		}
 
 		// Screen pixels (origin bottom-left); z = distance along the camera's forward axis.
@@ -41,18 +38,13 @@ namespace UnityEngine
 			return new Vector3((l.x / half.x * 0.5f + 0.5f) * Screen.width, (l.y / half.y * 0.5f + 0.5f) * Screen.height, l.z);
 		}
 
-		public Vector3 ScreenToWorldPoint(Vector3 p)
-		{
-			Vector2 half = HalfView(p.z);
-			Vector3 l = new Vector3((p.x / Screen.width - 0.5f) * 2 * half.x, (p.y / Screen.height - 0.5f) * 2 * half.y, p.z);
-			return transform.position + transform.rotation * l;
-		}
-
+		// From the near plane through the pixel.
 		public Ray ScreenPointToRay(Vector3 p)
 		{
-			Vector3 o = ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
-			Vector3 d = orthographic ? transform.rotation * Vector3.forward : o - transform.position;
-			return new Ray(o, d);
+			Vector2 half = HalfView(nearClipPlane);
+			Vector3 l = new Vector3((p.x / Screen.width - 0.5f) * 2 * half.x, (p.y / Screen.height - 0.5f) * 2 * half.y, nearClipPlane);
+			Vector3 o = transform.position + transform.rotation * l;
+			return new Ray(o, o - transform.position);
 		}
 	}
 }

@@ -23,27 +23,17 @@ namespace UnityEngine
 		public Component GetComponent(Type t) { return m_GameObject.GetComponent(t); }
 		public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
 		public Component GetComponentInChildren(Type t) { return m_GameObject.GetComponentInChildren(t); }
-		public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
 		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(t, includeInactive); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>() where T : Component { return m_GameObject.GetComponentsInChildren<T>(); }
 
 		public Rigidbody rigidbody { get { return m_GameObject.rigidbody; } }
 		public Collider collider { get { return m_GameObject.collider; } }
 		public Renderer renderer { get { return m_GameObject.renderer; } }
 		public AudioSource audio { get { return m_GameObject.audio; } }
-		public Animation animation { get { return m_GameObject.animation; } }
-		public ParticleEmitter particleEmitter { get { return m_GameObject.particleEmitter; } }
 		public Light light { get { return m_GameObject.light; } }
-		public Camera camera { get { return m_GameObject.camera; } }
 
 		public void SendMessage(string m) { m_GameObject.SendMessage(m); }
-		public void SendMessage(string m, SendMessageOptions o) { m_GameObject.SendMessage(m, o); }
-		public void SendMessage(string m, object v) { m_GameObject.SendMessage(m, v); }
 		public void SendMessage(string m, object v, SendMessageOptions o) { m_GameObject.SendMessage(m, v, o); }
-		public void BroadcastMessage(string m) { m_GameObject.BroadcastMessage(m); }
-		public void BroadcastMessage(string m, SendMessageOptions o) { m_GameObject.BroadcastMessage(m, o); }
-		public void BroadcastMessage(string m, object v) { m_GameObject.BroadcastMessage(m, v); }
-		public void BroadcastMessage(string m, object v, SendMessageOptions o) { m_GameObject.BroadcastMessage(m, v, o); }
 	}
 
 	public class Behaviour : Component
@@ -66,8 +56,6 @@ namespace UnityEngine
 			return routine == null ? null : Engine.StartCoroutine(this, routine, method);
 		}
 		public void StopCoroutine(string method) { Engine.StopCoroutines(this, co => co.m_Method == method); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, co => co.m_Routine == routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, co => true); }
 
 		public static void print(object message) { Console.WriteLine(message); }
 	}
@@ -75,7 +63,6 @@ namespace UnityEngine
 	public sealed class Coroutine
 	{
 		internal MonoBehaviour m_Owner;
-		internal IEnumerator m_Routine;
 		internal string m_Method;
 		internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal double m_ResumeAt;
@@ -138,8 +125,6 @@ namespace UnityEngine
 		public Vector3 lossyScale { get { return m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		// Local space of this transform -> world space: parent world * (T * R * S).
 		public Vector3 TransformPoint(Vector3 p)
@@ -153,7 +138,6 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
 		}
 
-		public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
 		public void LookAt(Vector3 target, Vector3 up)
 		{
 			Vector3 dir = target - position;

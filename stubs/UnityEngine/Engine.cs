@@ -203,10 +203,10 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static object Call(Component c, string name, object arg = null)
+		internal static object Call(Component c, string name)
 		{
-			MethodInfo m = FindMethod(c.GetType(), name, arg != null);
-			return m == null ? null : Invoke(c, m, arg);
+			MethodInfo m = FindMethod(c.GetType(), name, false);
+			return m == null ? null : Invoke(c, m, null);
 		}
 
 		static object Invoke(Component c, MethodInfo m, object arg)
@@ -259,7 +259,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + b.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { m_Owner = b, m_Routine = routine, m_Method = method };
+			var co = new Coroutine { m_Owner = b, m_Method = method };
 			co.m_Stack.Push(routine);
 			s_Coroutines.Add(co);
 			Step(co);

@@ -23,12 +23,10 @@ namespace UnityEngine
 			else { m_Transform.m_Parent = parent; parent.m_Children.Add(m_Transform); }
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return m_Transform; } }
 		public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
 		public bool CompareTag(string t) { return m_Tag == t; }
 
-		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy
 		{
 			get { return m_ActiveSelf && (m_Transform.m_Parent is null || m_Transform.m_Parent.m_GameObject.activeInHierarchy); }
@@ -101,7 +99,6 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		public static GameObject Find(string name)
 		{
@@ -130,7 +127,6 @@ namespace UnityEngine
 		}
 
 		public void BroadcastMessage(string m) { BroadcastMessage(m, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string m, SendMessageOptions o) { BroadcastMessage(m, null, o); }
 		public void BroadcastMessage(string m, object v) { BroadcastMessage(m, v, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string m, object v, SendMessageOptions o)
 		{

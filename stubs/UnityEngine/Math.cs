@@ -9,45 +9,26 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero => new Vector2(0, 0);
-		public static Vector2 one => new Vector2(1, 1);
-		public static Vector2 up => new Vector2(0, 1);
-		public static Vector2 right => new Vector2(1, 0);
 		public float sqrMagnitude => x * x + y * y;
 		public float magnitude => MathF.Sqrt(sqrMagnitude);
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize() { this = normalized; }
-		public void Set(float x, float y) { this.x = x; this.y = y; }
-		public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
 		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
 		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-		public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-		public override bool Equals(object o) => o is Vector2 v && x == v.x && y == v.y;
-		public override int GetHashCode() => HashCode.Combine(x, y);
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
 	}
 
 	public struct Vector3
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 up => new Vector3(0, 1, 0);
-		public static Vector3 down => new Vector3(0, -1, 0);
 		public static Vector3 forward => new Vector3(0, 0, 1);
 		public static Vector3 back => new Vector3(0, 0, -1);
 		public static Vector3 right => new Vector3(1, 0, 0);
-		public static Vector3 left => new Vector3(-1, 0, 0);
 		public float this[int i]
 		{
 			get => i == 0 ? x : i == 1 ? y : i == 2 ? z : throw new IndexOutOfRangeException();
@@ -63,17 +44,10 @@ namespace UnityEngine
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-		public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
-		public static Vector3 MoveTowards(Vector3 a, Vector3 b, float maxDelta)
-		{
-			Vector3 d = b - a; float m = d.magnitude;
-			return m <= maxDelta || m == 0 ? b : a + d / m * maxDelta;
-		}
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -93,34 +67,11 @@ namespace UnityEngine
 			Vector3 n = axis.normalized; float h = angle * Mathf.Deg2Rad * 0.5f, s = MathF.Sin(h);
 			return new Quaternion(n.x * s, n.y * s, n.z * s, MathF.Cos(h));
 		}
+
 		// Unity order: rotate about Z, then X, then Y.
-		public static Quaternion Euler(float x, float y, float z) =>
-			AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
+		public static Quaternion Euler(Vector3 e) =>
+			AngleAxis(e.y, Vector3.up) * AngleAxis(e.x, Vector3.right) * AngleAxis(e.z, Vector3.forward);
 
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				float m12 = 2 * (y * z - w * x), ex, ey, ez;
-				if (MathF.Abs(m12) > 0.99999f)
-				{
-					ex = m12 < 0 ? 90 : -90; ez = 0;
-					ey = MathF.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z)) * Mathf.Rad2Deg;
-				}
-				else
-				{
-					ex = MathF.Asin(-m12) * Mathf.Rad2Deg;
-					ey = MathF.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y)) * Mathf.Rad2Deg;
-					ez = MathF.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z)) * Mathf.Rad2Deg;
-				}
-				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
-			}
-			set { this = Euler(value); }
-		}
-		static float Wrap(float a) { a %= 360; return a < 0 ? a + 360 : a; }
-
-		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
 		{
 			Vector3 f = forward.normalized;
@@ -161,22 +112,6 @@ namespace UnityEngine
 		}
 		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 		public static Quaternion Inverse(Quaternion q) { float n = Dot(q, q); return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n); }
-		public static float Angle(Quaternion a, Quaternion b) => MathF.Acos(Mathf.Min(MathF.Abs(Dot(a, b)), 1f)) * 2 * Mathf.Rad2Deg;
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			if (Dot(a, b) < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-			return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).Norm();
-		}
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float d = Dot(a, b);
-			if (d < 0) { d = -d; b = new Quaternion(-b.x, -b.y, -b.z, -b.w); }
-			if (d > 0.9995f) return Lerp(a, b, t);
-			float th = MathF.Acos(d), s = MathF.Sin(th), wa = MathF.Sin((1 - t) * th) / s, wb = MathF.Sin(t * th) / s;
-			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb).Norm();
-		}
 		public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
 			a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
 			a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
@@ -188,11 +123,6 @@ namespace UnityEngine
 			Vector3 u = new Vector3(q.x, q.y, q.z), t = Vector3.Cross(u, v) * 2;
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
-		public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-		public override bool Equals(object o) => o is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w;
-		public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 	}
 
 	public struct Color
@@ -202,41 +132,19 @@ namespace UnityEngine
 		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color white => new Color(1, 1, 1);
 		public static Color black => new Color(0, 0, 0);
-		public static Color red => new Color(1, 0, 0);
-		public static Color green => new Color(0, 1, 0);
-		public static Color blue => new Color(0, 0, 1);
-		public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color Lerp(Color x, Color y, float t)
 		{
 			t = Mathf.Clamp01(t);
 			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
 		}
-		public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
-		public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-		public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
-		public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-		public static Color operator *(float d, Color x) => x * d;
-		public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
-		public static bool operator !=(Color x, Color y) => !(x == y);
-		public override bool Equals(object o) => o is Color c && c == this;
-		public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 	}
 
 	public struct Rect
 	{
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public float xMin => x;
-		public float yMin => y;
 		public float xMax => x + width;
 		public float yMax => y + height;
-		public Vector2 center => new Vector2(x + width / 2, y + height / 2);
-		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-		public bool Contains(Vector3 p) => Contains((Vector2)p);
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
 	}
 
 	public struct Ray
@@ -245,8 +153,6 @@ namespace UnityEngine
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; m_Dir = direction.normalized; }
 		public Vector3 origin { get; set; }
 		public Vector3 direction { get => m_Dir; set => m_Dir = value.normalized; }
-		public Vector3 GetPoint(float d) => origin + m_Dir * d;
-		public override string ToString() => "Origin: " + origin + ", Dir: " + m_Dir;
 	}
 
 	public struct Plane
@@ -254,7 +160,6 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
-		public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(normal, p) + distance;
 		public bool Raycast(Ray ray, out float enter)
 		{
 			float vd = Vector3.Dot(ray.direction, normal), nd = -Vector3.Dot(ray.origin, normal) - distance;
@@ -269,18 +174,12 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public Vector3 extents { get; set; }
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-		public Vector3 size { get => extents * 2; set => extents = value * 0.5f; }
 		public Vector3 min => center - extents;
 		public Vector3 max => center + extents;
 		public bool Contains(Vector3 p)
 		{
 			Vector3 lo = min, hi = max;
 			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
-		public bool Intersects(Bounds b)
-		{
-			Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
-			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
 		}
 		// Slab test; distance along the (normalized) ray, 0 when the origin is inside.
 		public bool IntersectRay(Ray ray, out float distance)
@@ -298,63 +197,37 @@ namespace UnityEngine
 			distance = MathF.Max(tmin, 0);
 			return true;
 		}
-		public override string ToString() => "Center: " + center + ", Extents: " + extents;
 	}
 
 	public struct LayerMask
 	{
-		public int value;
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 	}
 
 	public static class Mathf
 	{
-		public const float PI = MathF.PI, Deg2Rad = MathF.PI / 180f, Rad2Deg = 180f / MathF.PI;
-		public const float Infinity = float.PositiveInfinity, NegativeInfinity = float.NegativeInfinity, Epsilon = float.Epsilon;
+		public const float PI = MathF.PI, Deg2Rad = MathF.PI / 180f;
 		public static float Abs(float f) => MathF.Abs(f);
-		public static int Abs(int i) => Math.Abs(i);
 		public static float Sin(float f) => MathF.Sin(f);
 		public static float Cos(float f) => MathF.Cos(f);
 		public static float Tan(float f) => MathF.Tan(f);
-		public static float Asin(float f) => MathF.Asin(f);
-		public static float Acos(float f) => MathF.Acos(f);
 		public static float Atan(float f) => MathF.Atan(f);
-		public static float Atan2(float y, float x) => MathF.Atan2(y, x);
-		public static float Sqrt(float f) => MathF.Sqrt(f);
 		public static float Pow(float a, float b) => MathF.Pow(a, b);
-		public static float Exp(float f) => MathF.Exp(f);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float Clamp(float v, float lo, float hi) => v < lo ? lo : v > hi ? hi : v;
-		public static int Clamp(int v, int lo, int hi) => v < lo ? lo : v > hi ? hi : v;
 		public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
 		public static float Max(float a, float b) => a > b ? a : b;
 		public static int Max(int a, int b) => a > b ? a : b;
-		public static float Min(params float[] v) { if (v.Length == 0) return 0; float m = v[0]; foreach (float f in v) if (f < m) m = f; return m; }
-		public static int Min(params int[] v) { if (v.Length == 0) return 0; int m = v[0]; foreach (int f in v) if (f < m) m = f; return m; }
-		public static float Max(params float[] v) { if (v.Length == 0) return 0; float m = v[0]; foreach (float f in v) if (f > m) m = f; return m; }
-		public static int Max(params int[] v) { if (v.Length == 0) return 0; int m = v[0]; foreach (int f in v) if (f > m) m = f; return m; }
-		public static float Round(float f) => MathF.Round(f, MidpointRounding.ToEven);
-		public static float Floor(float f) => MathF.Floor(f);
-		public static float Ceil(float f) => MathF.Ceiling(f);
-		public static int RoundToInt(float f) => (int)Round(f);
-		public static int FloorToInt(float f) => (int)MathF.Floor(f);
 		public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
-		public static float Sign(float f) => f >= 0 ? 1 : -1;
 		public static bool Approximately(float a, float b) =>
 			MathF.Abs(b - a) < MathF.Max(1E-06f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), 1.1754944E-38f * 8);
-		public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2 * t * t * t + 3 * t * t; return to * t + from * (1 - t); }
-		public static float MoveTowards(float a, float b, float maxDelta) => MathF.Abs(b - a) <= maxDelta ? b : a + MathF.Sign(b - a) * maxDelta;
 	}
 
 	public static class Random
 	{
 		static System.Random s_Rng = new System.Random();
 		public static void InitState(int seed) { s_Rng = new System.Random(seed); }
-		public static int seed { set => InitState(value); }
-		public static float value => (float)s_Rng.NextDouble();
 		// float: both ends inclusive (approximately); int: max exclusive, returns min when max <= min.
 		public static float Range(float min, float max) => min + (max - min) * (float)(s_Rng.Next(0, 16777217) / 16777216.0);
 		public static int Range(int min, int max) => max <= min ? min : s_Rng.Next(min, max);

@@ -27,7 +27,6 @@ namespace UnityEngine
 			if (m_Playing) m_End = Time.s_Time + clip.length;
 		}
 		public void Stop() { m_Playing = false; }
-		public void Pause() { m_Playing = false; }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
 	}
 
@@ -37,7 +36,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] m_Bytes;
-		public TextAsset() : this(new byte[0]) { }
 		public TextAsset(byte[] bytes) { m_Bytes = bytes; }
 		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
 		public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
@@ -58,65 +56,45 @@ namespace UnityEngine
 		{
 			name = source.name;
 			shader = source.shader;
-			color = source.color;
 			mainTextureOffset = source.mainTextureOffset;
 			foreach (KeyValuePair<string, Texture> t in source.m_Textures) m_Textures[t.Key] = t.Value;
 		}
 
 		public Shader shader { get; set; }
-		public Color color { get; set; } = Color.white;
 		public Vector2 mainTextureOffset { get; set; }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Texture mainTexture { get { m_Textures.TryGetValue("_MainTex", out Texture t); return t; } set { SetTexture("_MainTex", value); } }
 		public void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
-		public Texture GetTexture(string propertyName) { return m_Textures.TryGetValue(propertyName, out Texture t) ? t : null; }
 	}
 
 	// Like Unity: reading `material` gives this renderer its own copy of the shared material (once).
 	public class Renderer : Component
 	{
-		Material[] m_Materials = new Material[1];
+		Material m_Material;
 		[NonSerialized] bool m_Instanced;
 
 		public bool enabled { get; set; } = true;
-		public Material sharedMaterial
-		{
-			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-			set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; m_Instanced = false; }
-		}
 		public Material material
 		{
-			get { Instance(); return sharedMaterial; }
-			set { sharedMaterial = value; m_Instanced = true; }
-		}
-		public Material[] materials
-		{
-			get { Instance(); return (Material[])m_Materials.Clone(); }
-			set { m_Materials = (Material[])value.Clone(); m_Instanced = true; }
-		}
-		void Instance()
-		{
-			if (m_Instanced) return;
-			for (int i = 0; i < m_Materials.Length; i++)
-				if (m_Materials[i] != null) m_Materials[i] = new Material(m_Materials[i]) { name = m_Materials[i].name + " (Instance)" };
-			m_Instanced = true;
+			get
+			{
+				if (!m_Instanced && m_Material != null) m_Material = new Material(m_Material) { name = m_Material.name + " (Instance)" };
+				m_Instanced = true;
+				return m_Material;
+			}
+			set { m_Material = value; m_Instanced = true; }
 		}
 	}
 
 	public class Light : Behaviour
 	{
 		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
 	}
 
 	public class ParticleSystem : Component
 	{
-		[NonSerialized] bool m_Playing;
 		public float emissionRate { get; set; } = 10f;
 		public float startLifetime { get; set; } = 5f;
 		public float startSize { get; set; } = 1f;
-		public bool isPlaying { get { return m_Playing; } }
-		public void Play() { m_Playing = true; }
-		public void Stop() { m_Playing = false; }
 	}
 
 	public class ParticleEmitter : Component
@@ -130,7 +108,6 @@ namespace UnityEngine
 		[NonSerialized] double m_End = double.NegativeInfinity;
 		public bool isPlaying { get { return Time.s_Time < m_End; } }
 		public bool Play() { m_End = Time.s_Time + 1.0; return true; }
-		public void Stop() { m_End = double.NegativeInfinity; }
 	}
 
 	public class GUIText : Behaviour

@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine: UnityEngine.Object (fake null, Destroy, Instantiate, FindObjectsOfType) (Unity is not available here).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -53,7 +52,7 @@ namespace UnityEngine
 				foreach (Component c in g.m_Components)
 					if (!c.m_Destroyed && t.IsInstanceOfType(c)) found.Add(c);
 			}
-			Array arr = Array.CreateInstance(typeof(Object).IsAssignableFrom(t) ? t : typeof(Object), found.Count);
+			Array arr = Array.CreateInstance(t, found.Count);
 			for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
 			return (Object[])arr;
 		}
@@ -65,12 +64,7 @@ namespace UnityEngine
 		{
 			if (Dead(o)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = o as GameObject ?? (o as Component)?.m_GameObject;
-			if (src is null)
-			{
-				Object copy = o is Material m ? new Material(m) : (Object)o.MemberwiseClone();
-				copy.name = o.name + "(Clone)";
-				return copy;
-			}
+			if (src is null) throw new ArgumentException("Only GameObjects and components are instantiated here.");
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			GameObject root = CloneTree(src, null, map);
 			foreach (KeyValuePair<Object, Object> pair in map)
@@ -106,7 +100,7 @@ namespace UnityEngine
 
 		static readonly Assembly s_Engine = typeof(Object).Assembly;
 
-		// Unity serialization rules: public (or [SerializeField]) non-readonly fields of serializable types;
+		// Unity serialization rules: public non-readonly fields of serializable types;
 		// engine components keep all their state fields except [NonSerialized] ones.
 		static void CopyFields(object s, object d, Dictionary<Object, Object> map, int depth = 0)
 		{
@@ -116,7 +110,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-					if (!engine && ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || !Serializable(f.FieldType))) continue;
+					if (!engine && (!f.IsPublic || !Serializable(f.FieldType))) continue;
 					f.SetValue(d, CopyValue(f.GetValue(s), map, depth));
 				}
 			}
@@ -126,7 +120,6 @@ namespace UnityEngine
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
-			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0]);
 			if (t.Assembly == s_Engine) return t.IsValueType;
 			return t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t);
 		}
@@ -143,16 +136,9 @@ namespace UnityEngine
 				for (int i = 0; i < a.Length; i++) b.SetValue(CopyValue(a.GetValue(i), map, depth + 1), i);
 				return b;
 			}
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-			{
-				var l = (IList)Activator.CreateInstance(t);
-				foreach (object e in (IList)v) l.Add(CopyValue(e, map, depth + 1));
-				return l;
-			}
 			if (t.Assembly == s_Engine || !Serializable(t)) return v;
-			// v is already a fresh box for structs; classes get a new instance (initializers run when there is a parameterless ctor)
-			object c = t.IsValueType ? v : t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-				? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+			// v is already a fresh box for structs; classes get a new instance (their initializers run)
+			object c = t.IsValueType ? v : Activator.CreateInstance(t, true);
 			CopyFields(v, c, map, depth + 1);
 			return c;
 		}

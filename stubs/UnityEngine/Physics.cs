@@ -4,16 +4,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Impulse }	// the only mode the game uses
 
 	public struct RaycastHit
 	{
-		public Collider collider { get; set; }
-		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public Transform transform => collider != null ? collider.transform : null;
-		public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
+		public Collider collider { get; internal set; }
 	}
 
 	public class Collision
@@ -21,7 +16,6 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public Rigidbody rigidbody { get; internal set; }
 		public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-		public Transform transform => gameObject.transform;
 		// Velocity of the other body relative to the receiver, before the contact impulse.
 		public Vector3 relativeVelocity { get; internal set; }
 		// Obsolete in Unity 4, where it returns relativeVelocity; kept so.
@@ -39,10 +33,9 @@ namespace UnityEngine
 		internal Rigidbody m_Rb;
 
 		protected Collider() { s_All.Add(this); }
-		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 		internal abstract bool IsSphere { get; }
-		internal bool Live => this != null && enabled && gameObject != null && gameObject.activeInHierarchy;
+		internal bool Live => this != null && gameObject != null && gameObject.activeInHierarchy;
 
 		public Rigidbody attachedRigidbody
 		{
@@ -72,32 +65,23 @@ namespace UnityEngine
 		{
 			hit = default;
 			UpdateShape();
-			Vector3 o = ray.origin, d = ray.direction, n;
+			Vector3 o = ray.origin, d = ray.direction;
 			float t;
 			if (IsSphere)
 			{
 				Vector3 oc = o - m_C;
 				float b = Vector3.Dot(oc, d), c = oc.sqrMagnitude - m_R * m_R, disc = b * b - c;
 				if (c <= 0 || disc < 0) return false; // origin inside or miss
-				t = -b - Mathf.Sqrt(disc);
+				t = -b - MathF.Sqrt(disc);
 				if (t < 0) return false;
-				n = (o + d * t - m_C).normalized;
 			}
 			else
 			{
 				Bounds bb = new Bounds(m_C, m_E * 2);
 				if (bb.Contains(o) || !bb.IntersectRay(ray, out t)) return false;
-				Vector3 p = o + d * t - m_C;
-				int ax = 0; float best = -1;
-				for (int i = 0; i < 3; i++)
-				{
-					float f = m_E[i] > 0 ? Mathf.Abs(p[i]) / m_E[i] : 0;
-					if (f > best) { best = f; ax = i; }
-				}
-				n = Vector3.zero; n[ax] = Mathf.Sign(p[ax]);
 			}
 			if (t > maxDistance) return false;
-			hit = new RaycastHit { collider = this, point = o + d * t, normal = n, distance = t };
+			hit = new RaycastHit { collider = this };
 			return true;
 		}
 	}
@@ -135,45 +119,25 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		internal static readonly List<Rigidbody> s_All = new List<Rigidbody>();
-		Vector3 m_Velocity;
-		internal Vector3 m_Accel; // accumulated Force/Acceleration, applied at the next step
-		bool m_Sleeping;
+		internal Vector3 v;
 
 		public Rigidbody() { s_All.Add(this); }
 		public float mass { get; set; } = 1;
-		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
 		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
-		public Vector3 angularVelocity { get; set; } // kept, not simulated
-		public Vector3 velocity { get => m_Velocity; set { m_Velocity = value; m_Sleeping = false; } }
-		internal Vector3 v { get => m_Velocity; set => m_Velocity = value; }
-		internal bool Dynamic => !isKinematic && !m_Sleeping;
+		public Vector3 velocity { get => v; set => v = value; }
+		internal bool Dynamic => !isKinematic;
 		internal float InvMass => mass > 0 ? 1 / mass : 0;
 
-		public Vector3 position { get => transform.position; set => transform.position = value; }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void WakeUp() { m_Sleeping = false; }
-		public void Sleep() { m_Sleeping = true; m_Velocity = Vector3.zero; }
-		public bool IsSleeping() => m_Sleeping;
+		// Bodies never sleep here: there is nothing to wake.
+		public void WakeUp() { }
 
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-		public void AddForce(Vector3 f, ForceMode mode)
-		{
-			m_Sleeping = false;
-			switch (mode)
-			{
-				case ForceMode.Force: m_Accel += f * InvMass; break;
-				case ForceMode.Acceleration: m_Accel += f; break;
-				case ForceMode.Impulse: m_Velocity += f * InvMass; break;
-				default: m_Velocity += f; break;
-			}
-		}
+		// An impulse changes the velocity at once.
+		public void AddForce(Vector3 f, ForceMode mode) { v += f * InvMass; }
 
-		public void AddExplosionForce(float force, Vector3 pos, float radius, float upwardsModifier) { AddExplosionForce(force, pos, radius, upwardsModifier, ForceMode.Force); }
 		// Unity: linear falloff with the distance to the body's closest collider point; the direction is taken from
 		// the explosion point shifted down by upwardsModifier; nothing beyond the radius.
-		public void AddExplosionForce(float force, Vector3 pos, float radius, float upwardsModifier, ForceMode mode = ForceMode.Force)
+		public void AddExplosionForce(float force, Vector3 pos, float radius, float upwardsModifier, ForceMode mode)
 		{
 			Vector3 target = transform.position;
 			float dist = float.MaxValue;
@@ -195,7 +159,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+		static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
 		const float Restitution = 0.3f, Friction = 0.6f, Slop = 0.002f, Margin = 0.01f, BounceSpeed = 1f;
 		const int Iterations = 10, MaxSubsteps = 32;
 
@@ -211,12 +175,7 @@ namespace UnityEngine
 
 		static (int, int) Key(Collider a, Collider b) => a.m_Id < b.m_Id ? (a.m_Id, b.m_Id) : (b.m_Id, a.m_Id);
 
-		public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }
-		public static void IgnoreCollision(Collider a, Collider b, bool ignore)
-		{
-			if (a == null || b == null) return;
-			if (ignore) s_Ignored.Add(Key(a, b)); else s_Ignored.Remove(Key(a, b));
-		}
+		public static void IgnoreCollision(Collider a, Collider b) { if (a != null && b != null) s_Ignored.Add(Key(a, b)); }
 
 		static List<Collider> LiveColliders()
 		{
@@ -250,20 +209,6 @@ namespace UnityEngine
 			}
 			return res.ToArray();
 		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray, out hit, Mathf.Infinity);
-		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
-		{
-			hit = default;
-			bool found = false;
-			foreach (Collider c in LiveColliders())
-			{
-				if (c.Raycast(ray, out RaycastHit h, maxDistance) && (!found || h.distance < hit.distance)) { hit = h; found = true; }
-			}
-			return found;
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity) =>
-			Raycast(new Ray(origin, direction), out _, maxDistance);
 
 		// Contact normal n points from a to b; pen > 0 means overlap (pen > -Margin counts as touching).
 		static bool Touch(Collider a, Collider b, out Vector3 n, out float pen)
@@ -320,8 +265,7 @@ namespace UnityEngine
 			int steps = 1;
 			foreach (Rigidbody r in bodies)
 			{
-				r.v = (r.v + ((r.useGravity ? gravity : Vector3.zero) + r.m_Accel) * dt) * Mathf.Max(0, 1 - r.drag * dt);
-				r.m_Accel = Vector3.zero;
+				if (r.useGravity) r.v += gravity * dt;
 				float size = float.MaxValue;
 				foreach (Collider c in cols)
 					if (c.m_Rb == r && !c.isTrigger) size = Mathf.Min(size, c.IsSphere ? c.m_R * 2 : 2 * Mathf.Min(c.m_E.x, Mathf.Min(c.m_E.y, c.m_E.z)));
@@ -355,7 +299,6 @@ namespace UnityEngine
 						}
 						Vector3 rel = Vel(rb) - Vel(ra);
 						float vn = Vector3.Dot(rel, n);
-						if (pen > 0) { if (IsDyn(ra) && rb != null) rb.WakeUp(); if (IsDyn(rb) && ra != null) ra.WakeUp(); }
 						// Bounce when the approach is fast and closes within this substep; otherwise a gap (pen < 0) may close exactly.
 						float bias = vn < -BounceSpeed && vn * h <= pen ? -Restitution * vn : pen < 0 ? pen / h : 0;
 						contacts.Add(new Contact { ra = ra, rb = rb, n = n, pen = pen, bias = bias });

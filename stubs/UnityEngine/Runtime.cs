@@ -18,7 +18,6 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
@@ -26,13 +25,12 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent) { m_Type = requiredComponent; }
 	}
 
-	public class YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float m_Seconds;
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		internal bool m_Done;
 		public bool isDone { get { return m_Done; } }
@@ -63,13 +61,12 @@ namespace UnityEngine
 	public static class Input
 	{
 		static Vector3 s_Mouse;
-		static bool s_Held, s_PendDown, s_PendUp, s_Down, s_Up;
+		static bool s_Held, s_PendDown, s_Down;
 		static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>(), s_PendKeys = new HashSet<KeyCode>(), s_KeysDown = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get { return s_Mouse; } }
 		public static bool GetMouseButton(int button) { return button == 0 && (s_Held || s_Down); }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_Down; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && s_Up; }
 		public static bool GetKey(KeyCode key) { return s_Keys.Contains(key) || s_KeysDown.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
 
@@ -77,7 +74,6 @@ namespace UnityEngine
 		{
 			s_Mouse = position;
 			if (down && !s_Held) s_PendDown = true;
-			if (!down && s_Held) s_PendUp = true;
 			s_Held = down;
 		}
 		public static void SetKey(KeyCode key, bool down)
@@ -88,8 +84,8 @@ namespace UnityEngine
 
 		internal static void NewFrame()
 		{
-			s_Down = s_PendDown; s_Up = s_PendUp;
-			s_PendDown = s_PendUp = false;
+			s_Down = s_PendDown;
+			s_PendDown = false;
 			s_KeysDown.Clear();
 			s_KeysDown.UnionWith(s_PendKeys);
 			s_PendKeys.Clear();
@@ -97,7 +93,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			s_Mouse = Vector3.zero;
-			s_Held = s_PendDown = s_PendUp = s_Down = s_Up = false;
+			s_Held = s_PendDown = s_Down = false;
 			s_Keys.Clear(); s_PendKeys.Clear(); s_KeysDown.Clear();
 		}
 	}
@@ -187,8 +183,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
-		public static bool HasKey(string key) { return Data.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
 		public static void DeleteAll() { Data.Clear(); Save(); }
 
 		public static void Save()
@@ -206,12 +200,11 @@ namespace UnityEngine
 		}
 	}
 
-	// Assets by path: what the host registered first, else a file under Folder (text -> TextAsset, image -> Texture2D).
+	// Assets by path: what the host registered first, else a file under Folder (as a TextAsset).
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> s_Registered = new Dictionary<string, Object>();
 		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
-		static readonly string[] s_Images = { ".png", ".jpg", ".jpeg", ".tga", ".psd" };
 
 		public static string Folder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
@@ -234,14 +227,10 @@ namespace UnityEngine
 				{
 					string[] files = Directory.GetFiles(dir, Path.GetFileName(full) + ".*");
 					Array.Sort(files, StringComparer.Ordinal);
-					foreach (string f in files)
+					if (files.Length > 0)
 					{
-						string ext = Path.GetExtension(f).ToLowerInvariant();
-						if (ext == ".meta" || ext == ".cs") continue;
-						asset = Array.IndexOf(s_Images, ext) >= 0 ? new Texture2D() : new TextAsset(File.ReadAllBytes(f));
-						asset.name = Path.GetFileName(path);
+						asset = new TextAsset(File.ReadAllBytes(files[0])) { name = Path.GetFileName(path) };
 						s_Loaded[path] = asset;
-						break;
 					}
 				}
 			}

@@ -18,7 +18,7 @@ public class AspectCorrectionScript : MonoBehaviour
 	{
 		float ratio = (float)Screen.width / Screen.height;
 
-		if (Mathf.Abs(ratio - 2f / 3f) < c_Epsilon)
+		if (Mathf.Abs(ratio - c_RefRatio) < c_Epsilon)
 			return AspectType.Aspect2x3;
 		if (Mathf.Abs(ratio - 3f / 4f) < c_Epsilon)
 			return AspectType.Aspect3x4;

@@ -3,7 +3,7 @@ using UnityEngine;
 // the panda on the level's screen
 public class AvatarScript : MonoBehaviour
 {
-	public SuperSprite m_Sprite;
+	private SuperSprite m_Sprite;	// the child sprite, found on first use
 
 	public string m_IdleAnim = "Idle";
 	public string m_BallsEmptyAnim = "BallsEmpty";

@@ -29,7 +29,6 @@ public class GameManScript : MonoBehaviour
 	// suffix of the store keys (a build variant sets it)
 	static public string	AppPostfix				= string.Empty;
 
-	private int		m_CurrentTheme;			// used only while no profile exists
 	private int		m_CurrentLevel;
 	private bool	m_bInTrophyLevel;
 	private bool	m_bPaused;
@@ -46,14 +45,11 @@ public class GameManScript : MonoBehaviour
 	private bool	m_bResultReported		= true;
 	private bool	m_bThemeWasComplete;
 	private bool	m_bPrevHitBackObject;
-	private float	m_StartTimePlayed;
 	private int		m_StartThrown;
 	private int		m_StartBadShots;
 
-	private bool	m_bInputLocked;
 	private float	m_fUnlockInputTime;
 	private bool	m_bGameCenterInited;
-	private int		m_LeaderBoardScore;
 
 	static private GameManScript m_Instance = null;
 	static public GameManScript Instance
@@ -77,54 +73,13 @@ public class GameManScript : MonoBehaviour
 
 	void Awake()
 	{
-		// a scene loaded again brings its own copy: the first one stays
-		if (m_Instance != null && m_Instance != this)
-		{
-			Destroy(gameObject);
-			return;
-		}
-		m_Instance = this;
 		DontDestroyOnLoad(gameObject);
-		if (audio == null)
-			gameObject.AddComponent(typeof(AudioSource));
-	}
-
-	void Start()
-	{
-		if (m_Instance != this)
-			return;
-		// started right in a level scene (no level select before): find which level it is
-		string scene = Application.loadedLevelName;
-		for (int i = 0; m_TrophyLevels != null && i < m_TrophyLevels.Length; i++)
-		{
-			if (m_TrophyLevels[i].m_Level == scene)
-			{
-				m_bInTrophyLevel = true;
-				m_CurrentLevel = i;
-				BeginPlay();
-				return;
-			}
-		}
-		for (int t = 0; t < NumThemes; t++)
-		{
-			int level = System.Array.IndexOf(m_Themes[t].m_Levels, scene);
-			if (level >= 0)
-			{
-				SetCurrentTheme(t);
-				m_CurrentLevel = level;
-				BeginPlay();
-				return;
-			}
-		}
 	}
 
 	void Update()
 	{
-		if (m_bInputLocked && Time.realtimeSinceStartup >= m_fUnlockInputTime)
-		{
-			m_bInputLocked = false;
+		if (UIManager.blockInput && Time.realtimeSinceStartup >= m_fUnlockInputTime)
 			UIManager.blockInput = false;
-		}
 	}
 
 	// state
@@ -136,28 +91,13 @@ public class GameManScript : MonoBehaviour
 
 	public int NumLevels
 	{
-		get
-		{
-			int theme = CurrentTheme;
-			return (theme >= 0 && theme < NumThemes) ? m_Themes[theme].m_Levels.Length : 0;
-		}
+		get { return m_Themes[CurrentTheme].m_Levels.Length; }
 	}
 
+	// kept in the profile
 	public int CurrentTheme
 	{
-		get
-		{
-			ProfileManScript prof = ProfileManScript.GetInstance();
-			return prof != null ? prof.CurrentTheme : m_CurrentTheme;
-		}
-	}
-
-	private void SetCurrentTheme(int theme)
-	{
-		m_CurrentTheme = theme;
-		ProfileManScript prof = ProfileManScript.GetInstance();
-		if (prof != null)
-			prof.CurrentTheme = theme;
+		get { return ProfileManScript.GetInstance().CurrentTheme; }
 	}
 
 	public int CurrentLevel
@@ -172,8 +112,6 @@ public class GameManScript : MonoBehaviour
 			if (m_bInTrophyLevel)
 				return m_CurrentLevel + 1;
 			ProfileManScript prof = ProfileManScript.GetInstance();
-			if (prof == null)
-				return m_CurrentLevel + 1;
 			int linear = prof.GetLevelInfo(CurrentTheme, m_CurrentLevel).LinearIndex;
 			if (linear == 0)
 			{
@@ -195,8 +133,6 @@ public class GameManScript : MonoBehaviour
 		get
 		{
 			ProfileManScript prof = ProfileManScript.GetInstance();
-			if (prof == null)
-				return false;
 			ProfileManScript.LevelInfo info = m_bInTrophyLevel ? prof.GetTrophyLevel(m_CurrentLevel) : prof.GetLevelInfo(CurrentTheme, m_CurrentLevel);
 			return info.Status >= ProfileManScript.LevelStatus.Complete;
 		}
@@ -236,21 +172,15 @@ public class GameManScript : MonoBehaviour
 
 	public void EnterTheme(int theme)
 	{
-		if (!SelectTheme(theme))
-			return;
-		MenuManScript.Instance.Goto(MenuManScript.State.LevelSelect);
+		if (EnterThemeSilent(theme))
+			MenuManScript.Instance.Goto(MenuManScript.State.LevelSelect);
 	}
 
-	public void EnterThemeSilent(int theme)
-	{
-		SelectTheme(theme);
-	}
-
-	private bool SelectTheme(int theme)
+	public bool EnterThemeSilent(int theme)
 	{
 		if (theme < 0 || theme >= NumThemes)
 			return false;
-		SetCurrentTheme(theme);
+		ProfileManScript.GetInstance().CurrentTheme = theme;
 		return true;
 	}
 
@@ -291,13 +221,11 @@ public class GameManScript : MonoBehaviour
 		}
 		else
 		{
-			ProfileManScript prof = ProfileManScript.GetInstance();
-			if (prof != null)
-				CheckThemeComplete(prof);	// a skipped last level completes a theme too
+			CheckThemeComplete();	// a skipped last level completes a theme too
 			int next = m_CurrentLevel + 1;
 			if (next >= NumLevels)
 				state = MenuManScript.State.ThemeSelect;
-			else if (prof != null && prof.GetLevelInfo(CurrentTheme, next).Status == ProfileManScript.LevelStatus.Closed)
+			else if (ProfileManScript.GetInstance().GetLevelInfo(CurrentTheme, next).Status == ProfileManScript.LevelStatus.Closed)
 				state = MenuManScript.State.LevelSelect;
 			else
 			{
@@ -317,7 +245,7 @@ public class GameManScript : MonoBehaviour
 		{
 			if (m_TrophyLevels == null || level < 0 || level >= m_TrophyLevels.Length)
 				return;
-			if (prof != null && prof.GetTrophyLevel(level).Status == ProfileManScript.LevelStatus.Closed)
+			if (prof.GetTrophyLevel(level).Status == ProfileManScript.LevelStatus.Closed)
 				return;
 			scene = m_TrophyLevels[level].m_Level;
 		}
@@ -327,36 +255,29 @@ public class GameManScript : MonoBehaviour
 				return;
 			scene = m_Themes[CurrentTheme].m_Levels[level];
 		}
-		MenuManScript menu = MenuManScript.Instance;
-		if (menu == null || !menu.CanGoto(MenuManScript.State.LevelLoading))
+		if (!MenuManScript.Instance.CanGoto(MenuManScript.State.LevelLoading))
 			return;
 
 		m_bInTrophyLevel = trophy;
 		m_CurrentLevel = level;
-		if (prof != null)
+		if (!restart)
+			prof.IncNumStartedLevels();
+		else
 		{
-			if (!restart)
-				prof.IncNumStartedLevels();
-			else
-			{
-				prof.IncNumRestartedLevels();
-				if (!trophy)
-					prof.IncLevelRestart(CurrentTheme, level);
-			}
-		}
-		if (restart)
+			prof.IncNumRestartedLevels();
+			if (!trophy)
+				prof.IncLevelRestart(CurrentTheme, level);
 			LevelScript.Restart();
+		}
 		Paused = false;
 		BeginPlay();
-		menu.GotoLoadingLevel(scene);
+		MenuManScript.Instance.GotoLoadingLevel(scene);
 	}
 
 	private void LeaveLevel()
 	{
 		Paused = false;
-		ProfileManScript prof = ProfileManScript.GetInstance();
-		if (prof != null)
-			prof.SaveStats();
+		ProfileManScript.GetInstance().SaveStats();
 	}
 
 	// a new play of the current level begins
@@ -372,14 +293,10 @@ public class GameManScript : MonoBehaviour
 		m_bLevelEnded = false;
 		m_bResultReported = false;
 
-		ProfileManScript prof = ProfileManScript.GetInstance();
-		if (prof == null)
-			return;
-		ProfileManScript.Stats stats = prof.GetStats();
-		m_StartTimePlayed = stats.TimePlayed;
+		ProfileManScript.Stats stats = ProfileManScript.GetInstance().GetStats();
 		m_StartThrown = stats.BallThrown;
 		m_StartBadShots = stats.BallBadShots;
-		m_bThemeWasComplete = m_bInTrophyLevel || IsThemeComplete(prof, CurrentTheme);
+		m_bThemeWasComplete = m_bInTrophyLevel || IsThemeComplete();
 	}
 
 	// results
@@ -390,12 +307,8 @@ public class GameManScript : MonoBehaviour
 		m_LevelScore = score;
 		m_LevelStars = CalcStars(score);
 		m_NewThemeOpened = -1;
-		m_bNewRecord = false;
-		m_bRecordUpdated = false;
 
 		ProfileManScript prof = ProfileManScript.GetInstance();
-		if (prof == null)
-			return;
 		m_bPrevHitBackObject = IsLevelBackObjectCollected(prof);
 		m_OldLevelRecord = prof.GetCurrentLevelRecord();
 		ProfileManScript.LevelStatus status = ProfileManScript.LevelStatus.Complete + m_LevelStars;
@@ -421,7 +334,7 @@ public class GameManScript : MonoBehaviour
 		else
 		{
 			m_bNewRecord = prof.UpdateLevelResult(CurrentTheme, m_CurrentLevel, status, score, out m_NewThemeOpened, out m_bRecordUpdated);
-			CheckThemeComplete(prof);
+			CheckThemeComplete();
 		}
 	}
 
@@ -440,17 +353,8 @@ public class GameManScript : MonoBehaviour
 	public void PreGameOver()
 	{
 		m_bLevelEnded = true;
-		m_LevelStars = 0;
-		m_bNewRecord = false;
-		m_bRecordUpdated = false;
-		m_NewThemeOpened = -1;
-		m_bOfferSkip = false;
-
 		ProfileManScript prof = ProfileManScript.GetInstance();
-		if (prof == null)
-			return;
 		m_bPrevHitBackObject = IsLevelBackObjectCollected(prof);
-		m_OldLevelRecord = prof.GetCurrentLevelRecord();
 		// a level restarted again and again without ever being completed may be skipped
 		m_bOfferSkip = !m_bInTrophyLevel && !CurrentLevelCompletedBefore
 			&& prof.GetLevelInfo(CurrentTheme, m_CurrentLevel).RestartsCount >= m_RestartsToOfferSkip;
@@ -474,11 +378,10 @@ public class GameManScript : MonoBehaviour
 		return stars;
 	}
 
-	private bool IsThemeComplete(ProfileManScript prof, int theme)
+	private bool IsThemeComplete()
 	{
-		if (theme < 0 || theme >= NumThemes)
-			return false;
-		return prof.Theme_GetLevelsComplete(theme) == prof.Theme_GetLevelsCount(theme);
+		ProfileManScript prof = ProfileManScript.GetInstance();
+		return prof.Theme_GetLevelsComplete(CurrentTheme) == prof.Theme_GetLevelsCount(CurrentTheme);
 	}
 
 	private bool IsLevelBackObjectCollected(ProfileManScript prof)
@@ -489,14 +392,15 @@ public class GameManScript : MonoBehaviour
 
 	// analytics
 
-	private void CheckThemeComplete(ProfileManScript prof)
+	private void CheckThemeComplete()
 	{
-		if (m_bThemeWasComplete || !IsThemeComplete(prof, CurrentTheme))
+		if (m_bThemeWasComplete || !IsThemeComplete())
 			return;
 		m_bThemeWasComplete = true;
 		AnalyticsManScript analytics = AnalyticsManScript.Instance;
 		if (analytics == null)
 			return;
+		ProfileManScript prof = ProfileManScript.GetInstance();
 		AnalyticsManScript.ThemeCompleteItem item = new AnalyticsManScript.ThemeCompleteItem();
 		item.Theme = CurrentTheme + 1;
 		item.ThemesStars = new int[NumThemes];
@@ -515,9 +419,9 @@ public class GameManScript : MonoBehaviour
 			return;
 		m_bResultReported = true;
 		AnalyticsManScript analytics = AnalyticsManScript.Instance;
-		ProfileManScript prof = ProfileManScript.GetInstance();
-		if (analytics == null || prof == null)
+		if (analytics == null)
 			return;
+		ProfileManScript prof = ProfileManScript.GetInstance();
 		if (!m_bLevelEnded)
 			m_bPrevHitBackObject = IsLevelBackObjectCollected(prof);
 		LevelScript level = LevelScript.Instance;
@@ -527,7 +431,7 @@ public class GameManScript : MonoBehaviour
 		AnalyticsManScript.LevelTableItem item = new AnalyticsManScript.LevelTableItem();
 		item.Level = CurrentLevelLinear;
 		item.CollectionLevel = m_bInTrophyLevel;
-		item.Duration = (int)(stats.TimePlayed - m_StartTimePlayed);
+		item.Duration = level != null ? level.LevelDurationInSec : 0;	// from the tutorial's end
 		item.PrevCompletedStars = events != null ? events.PrevCompletedStars : -1;
 		item.PrevHitBackObject = m_bPrevHitBackObject;
 		item.HitBackObject = level != null && level.BackObjectHitType != BackObjectsListScript.Types.Types_Max;
@@ -544,7 +448,6 @@ public class GameManScript : MonoBehaviour
 	public void TemproraryLockInputUI()
 	{
 		UIManager.blockInput = true;
-		m_bInputLocked = true;
 		m_fUnlockInputTime = Time.realtimeSinceStartup + m_LockInputTime;
 	}
 
@@ -567,22 +470,11 @@ public class GameManScript : MonoBehaviour
 		}
 	}
 
+	// posted again on each connection (OnConnected); the stand-in has no call to submit a score: the real plug-in's goes here
 	public void PostScoresToLeaderBoard()
 	{
-		ProfileManScript prof = ProfileManScript.GetInstance();
-		if (prof == null)
-			return;
-		// kept until a connection posts it (OnConnected); the stand-in has no call to submit a score
-		m_LeaderBoardScore = prof.GetTotalScore();
-		try
-		{
-			if (Gpg.Game.IsConnected)
-				print("Leaderboard total score: " + m_LeaderBoardScore);
-		}
-		catch (System.Exception e)
-		{
-			print("Leaderboard: " + e.Message);
-		}
+		if (Gpg.Game.IsConnected)
+			print("Leaderboard total score: " + ProfileManScript.GetInstance().GetTotalScore());
 	}
 
 	public void ShowLeaderBoard()
