@@ -199,14 +199,13 @@ public static class MenuScene
 	{
 		GUIMainMenuScript m = Menu<GUIMainMenuScript>("MainMenu", parent);
 		Transform t = m.transform;
-		// the title floats down into place; it is smaller on 480x800 and bigger on 720x1280
+		// the title floats down into place; its size follows the screen: the Android override on 480x800, the HD fix on 720x1280
 		PackedSprite logo = Sprite("Logo", t, V(0, 3, 0));
 		logo.width = 256; logo.height = 96;
 		FloatAnimatorScript fa = Add<FloatAnimatorScript>(logo.gameObject);
 		fa.StartValue = 6; fa.EndValue = 3; fa.Coef = 2; fa.Duration = 1;
 		Add<AndroidSizeOverride>(logo.gameObject).overrides = new[] {
-			new AndroidSizeOverride.AndroidOverrides { resolution = R480, toSmall = true },
-			new AndroidSizeOverride.AndroidOverrides { resolution = R720, isScale = true, toSmall = false } };
+			new AndroidSizeOverride.AndroidOverrides { resolution = R480, toSmall = true } };
 		Add<PanSizeHDFix>(logo.gameObject);
 		Add<PanSizeSuperHDFix>(logo.gameObject).toSmall = false;
 		Render(logo.gameObject, "LogoMaterial");
