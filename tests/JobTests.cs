@@ -515,14 +515,15 @@ public class JobTests
 			g.Wait(3f);
 			g.Tap("NextBtn", 3f);
 			Assert.Contains("Reporting level analytics info: \nLevel: 1\n", g.Log);
-			Assert.Contains("Scores: 700\nStars: 2\nLevelResult: EndNextLevel\n", g.Log);
+			Assert.Contains("Scores: 700\nStars: 2\nLevelResult: EndNextLevel\nNumBallThrows: 3\nNumGoodThrows: 3\n", g.Log);
 			Assert.Contains("Reporting Achieve analytics info: \nAchieveID: BackWall\nLevel: 1\n", g.Log);
 
 			g.Wait(1f);
+			g.Throw();	// a block knocked out: the throw is still open when the level is left
 			g.Tap("PauseBtn", 0.2f);
 			g.Tap("LevelSelectBtn", 2f);
 			Assert.Contains("Level: 2\n", g.Log);
-			Assert.Contains("LevelResult: GuiLevelSelect\n", g.Log);
+			Assert.Contains("LevelResult: GuiLevelSelect\nNumBallThrows: 1\nNumGoodThrows: 1\n", g.Log);
 			Assert.Contains("AchieveID: EscapeFromLevel\n", g.Log);
 		}
 	}

@@ -42,6 +42,17 @@ public class EventManScript : MonoBehaviour
 		get { return m_iPrevCompletedStars; }
 	}
 
+	// the play's throws, the tutorial left out (the analytics report)
+	public int Throws
+	{
+		get { return m_iThrows; }
+	}
+
+	public int GoodThrows
+	{
+		get { return m_iGoodThrows; }
+	}
+
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
@@ -173,7 +184,7 @@ public class EventManScript : MonoBehaviour
 	}
 
 	// a throw that knocked out nothing is a bad shot
-	private void CloseThrow()
+	public void CloseThrow()
 	{
 		if (!m_bThrowOpen)
 			return;

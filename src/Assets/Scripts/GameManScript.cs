@@ -45,8 +45,6 @@ public class GameManScript : MonoBehaviour
 	private bool	m_bResultReported		= true;
 	private bool	m_bThemeWasComplete;
 	private bool	m_bPrevHitBackObject;
-	private int		m_StartThrown;
-	private int		m_StartBadShots;
 
 	private float	m_fUnlockInputTime;
 	private bool	m_bGameCenterInited;
@@ -292,10 +290,6 @@ public class GameManScript : MonoBehaviour
 		m_bOfferSkip = false;
 		m_bLevelEnded = false;
 		m_bResultReported = false;
-
-		ProfileManScript.Stats stats = ProfileManScript.GetInstance().GetStats();
-		m_StartThrown = stats.BallThrown;
-		m_StartBadShots = stats.BallBadShots;
 		m_bThemeWasComplete = m_bInTrophyLevel || IsThemeComplete();
 	}
 
@@ -426,7 +420,8 @@ public class GameManScript : MonoBehaviour
 			m_bPrevHitBackObject = IsLevelBackObjectCollected(prof);
 		LevelScript level = LevelScript.Instance;
 		EventManScript events = EventManScript.GetInstance();
-		ProfileManScript.Stats stats = prof.GetStats();
+		if (events != null)
+			events.CloseThrow();	// a level left during a throw
 
 		AnalyticsManScript.LevelTableItem item = new AnalyticsManScript.LevelTableItem();
 		item.Level = CurrentLevelLinear;
@@ -437,8 +432,8 @@ public class GameManScript : MonoBehaviour
 		item.HitBackObject = level != null && level.BackObjectHitType != BackObjectsListScript.Types.Types_Max;
 		item.Scores = m_bLevelEnded ? m_LevelScore : (level != null ? level.GetScore() : 0);
 		item.Stars = m_LevelStars;
-		item.NumBallThrows = stats.BallThrown - m_StartThrown;
-		item.NumGoodThrows = item.NumBallThrows - (stats.BallBadShots - m_StartBadShots);
+		item.NumBallThrows = events != null ? events.Throws : 0;
+		item.NumGoodThrows = events != null ? events.GoodThrows : 0;
 		item.LevelResult = result;
 		analytics.ReportLevelAnalyticsInfo(item);
 	}
