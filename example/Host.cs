@@ -105,6 +105,10 @@ public class Host
 			SpriteText text = go.GetComponent<SpriteText>();
 			if (text != null && text.IsVisible() && text.Color.a > 0) sb.Append("text ").Append(ShownName(go)).Append(": ").Append(text.Text.Replace("\n", " / ")).Append('\n');
 			if (go.GetComponent<AutoSpriteControlBase>() != null) sb.Append("button ").Append(ShownName(go)).Append('\n');
+			UIProgressBar bar = go.GetComponent<UIProgressBar>();
+			if (bar != null && bar.Color.a > 0) sb.Append("bar ").Append(ShownName(go)).Append(": ").Append(F(bar.Value)).Append('\n');
+			UIScrollList list = go.GetComponent<UIScrollList>();
+			if (list != null) sb.Append("list ").Append(ShownName(go)).Append(" at ").Append(F(list.ScrollPosition)).Append('\n');
 			if (Array.IndexOf(s_ObjectTags, go.tag) >= 0)
 			{
 				Vector3 p = go.transform.position;

@@ -83,8 +83,7 @@ public class JobTests
 			Assert.Equal("1", g.Text("LevelText"));
 			Assert.Equal("0", g.Text("ScoreText"));
 			Assert.Equal("4", g.Text("BallsLeft"));
-			UIProgressBar progress = GameObject.Find("StarProgress").GetComponent<UIProgressBar>();
-			Assert.Equal(0f, progress.Value);
+			Assert.Contains("bar StarProgress: 0\n", g.Screen);
 			GameObject ball = GameObject.FindWithTag("Ball");
 			Assert.Equal(Vector3.one, ball.transform.localScale);
 
@@ -102,7 +101,7 @@ public class JobTests
 			Assert.Null(GameObject.Find("WoodCube2"));
 			Assert.Equal(2, g.Count("Block"));
 			Assert.Equal("100", g.Text("ScoreText"));
-			Assert.True(progress.Value > 0f);
+			Assert.Contains("bar StarProgress: 0.19\n", g.Screen);
 			Assert.Equal("3", g.Text("BallsLeft"));
 		}
 	}
@@ -332,7 +331,7 @@ public class JobTests
 			TextAsset data = Resources.Load("Data/Credits") as TextAsset;
 			Assert.Equal(data.text.Trim().Split('\n').Length, list.Count);
 			Assert.Equal("Cannonball", g.Text("CreditsTitleText"));
-			Assert.Equal(0f, list.ScrollPosition);
+			Assert.Contains("list CreditsList at 0\n", g.Screen);
 			g.Wait(3f);
 			float scrolled = list.ScrollPosition;
 			Assert.True(scrolled > 0f);
