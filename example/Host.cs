@@ -1,4 +1,4 @@
-// The host's part of the game: feeds the commands of jobs.md (taps, drags, keys, waits) to the stand-in engine
+// The host's part of the game: feeds the commands of the README (taps, drags, keys, waits) to the stand-in engine
 // and prints the screen. No game rule lives here.
 using System;
 using System.Globalization;

@@ -133,12 +133,12 @@ public class SoundLocalizationTests
 		Fresh();
 		SpriteText text = Make<SpriteText>();
 		AvalonLocalized localized = text.gameObject.AddComponent(typeof(AvalonLocalized)) as AvalonLocalized;
-		localized.tag = "MENU_PLAY";
+		localized.tag = "MENU_SETTINGS";
 		Engine.Frame();
-		Assert.Equal("Play", text.Text);
+		Assert.Equal("Settings", text.Text);
 
 		AvalonLocalization.instance.SwitchLanguage("Russian");
-		Assert.Equal("Играть", text.Text);
+		Assert.Equal("Настройки", text.Text);
 
 		Engine.Reset();
 		Assert.Equal("Russian", AvalonLocalization.instance.currentLanguage);

@@ -138,13 +138,13 @@ public class UIProgressBar : SpriteRoot
 public class SpriteText : MonoBehaviour, IUseCamera
 {
 	public enum Alignment_Type { Left, Center, Right }
-	public enum Anchor_Pos { Upper_Left, Upper_Center, Upper_Right, Middle_Left, Middle_Center, Middle_Right, Lower_Left, Lower_Center, Lower_Right }
+	public enum Anchor_Pos { Middle_Left, Middle_Center, Middle_Right }
 
 	public TextAsset font;
 	public float maxWidth;
 	public float characterSize = 1;
 	public Alignment_Type alignment = Alignment_Type.Left;
-	public Anchor_Pos anchor = Anchor_Pos.Upper_Left;
+	public Anchor_Pos anchor;
 	public string text = "";
 	public Color color = new Color(1, 1, 1, 1);
 	public Camera renderCamera;

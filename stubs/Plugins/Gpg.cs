@@ -15,5 +15,7 @@ namespace Gpg
 		public static void SignOut() { Console.WriteLine("Gpg SignOut: no sign-in service"); }
 		public static void ShowAchievements() { Console.WriteLine("Gpg ShowAchievements: no sign-in service"); }
 		public static void ShowLeaderboards() { Console.WriteLine("Gpg ShowLeaderboards: no sign-in service"); }
+		public static void SubmitScore(long score) { Console.WriteLine("Gpg SubmitScore: no sign-in service"); }
+		public static void UnlockAchievement(string id) { Console.WriteLine("Gpg UnlockAchievement: no sign-in service"); }
 	}
 }

@@ -47,8 +47,6 @@ namespace UnityEngine
 	{
 		internal bool m_Started;
 
-		public void Invoke(string method, float delay) { Engine.AddInvoke(this, method, delay); }
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string method)
 		{

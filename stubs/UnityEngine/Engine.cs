@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal static readonly List<GameObject> s_Roots = new List<GameObject>();
 		static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
 		static readonly List<MonoBehaviour> s_PendingStart = new List<MonoBehaviour>();
-		static readonly List<(MonoBehaviour b, string method, double due)> s_Invokes = new List<(MonoBehaviour, string, double)>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		static readonly List<(Object o, double due)> s_Destroys = new List<(Object, double)>();
 		static readonly List<(string scene, AsyncOperation op)> s_Loads = new List<(string, AsyncOperation)>();
@@ -51,7 +50,6 @@ namespace UnityEngine
 			Physics.Step(Time.deltaTime);
 			foreach (MonoBehaviour b in Behaviours())
 				if (b.m_Started && Live(b) && b.m_Enabled) Call(b, "Update");
-			RunInvokes();
 			RunCoroutines();
 			foreach (MonoBehaviour b in Behaviours())
 				if (b.m_Started && Live(b) && b.m_Enabled) Call(b, "OnGUI");
@@ -87,7 +85,6 @@ namespace UnityEngine
 			s_Roots.Clear();
 			s_Scenes.Clear();
 			s_PendingStart.Clear();
-			s_Invokes.Clear();
 			s_Coroutines.Clear();
 			s_Destroys.Clear();
 			s_Loads.Clear();
@@ -237,17 +234,6 @@ namespace UnityEngine
 				Invoke(c, m, arg);
 			}
 			return any;
-		}
-
-		// ---- Invoke ----
-		internal static void AddInvoke(MonoBehaviour b, string method, float delay) { s_Invokes.Add((b, method, Time.s_Time + delay)); }
-
-		static void RunInvokes()
-		{
-			var due = s_Invokes.FindAll(i => i.due <= Time.s_Time + 1e-6);
-			s_Invokes.RemoveAll(i => i.due <= Time.s_Time + 1e-6 || i.b.m_Destroyed);
-			foreach (var (b, method, _) in due)
-				if (!b.m_Destroyed) Call(b, method);
 		}
 
 		// ---- coroutines ----

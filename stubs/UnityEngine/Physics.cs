@@ -88,20 +88,18 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 		internal override bool IsSphere => true;
 		internal override void UpdateShape()
 		{
 			Vector3 s = transform.lossyScale;
-			m_C = transform.TransformPoint(center);
+			m_C = transform.position;
 			m_R = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
 		}
 	}
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 		internal override bool IsSphere => false;
 		// World AABB of the (possibly rotated) box.
@@ -110,7 +108,7 @@ namespace UnityEngine
 			Vector3 s = transform.lossyScale, h = Vector3.Scale(size, s) * 0.5f;
 			Quaternion q = transform.rotation;
 			Vector3 ax = q * Vector3.right, ay = q * Vector3.up, az = q * Vector3.forward;
-			m_C = transform.TransformPoint(center);
+			m_C = transform.position;
 			for (int i = 0; i < 3; i++)
 				m_E[i] = Mathf.Abs(ax[i] * h.x) + Mathf.Abs(ay[i] * h.y) + Mathf.Abs(az[i] * h.z);
 		}

@@ -8,13 +8,9 @@ using System.Text;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319, Mouse0 = 323
-	}
+	public enum RuntimePlatform { WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+	public enum ScreenOrientation { Portrait = 1 }
+	public enum KeyCode { Escape = 27 }
 
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
@@ -206,7 +202,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> s_Registered = new Dictionary<string, Object>();
 		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
 
-		public static string Folder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static string Folder { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		public static void Register(string path, Object asset)
 		{

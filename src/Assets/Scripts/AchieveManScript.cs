@@ -183,7 +183,6 @@ public class AchieveManScript : MonoBehaviour
 
 	private void SendToGooglePlay(EAchieve a)
 	{
-		// the Gpg stand-in has no unlock call (and is never signed in): the real plug-in's unlock goes here
-		print("Google Play achievement: " + a);
+		Gpg.Game.UnlockAchievement(a.ToString());
 	}
 }

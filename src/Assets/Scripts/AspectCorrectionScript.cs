@@ -11,23 +11,23 @@ public class AspectCorrectionScript : MonoBehaviour
 		Aspect9x16
 	}
 
-	const float c_RefRatio = 2f / 3f;
-	const float c_Epsilon = 0.05f;
+	const float refRatio = 2f / 3f;
+	const float epsilon = 0.05f;
 
 	public static AspectType GetAspectType()
 	{
 		float ratio = (float)Screen.width / Screen.height;
 
-		if (Mathf.Abs(ratio - c_RefRatio) < c_Epsilon)
+		if (Mathf.Abs(ratio - refRatio) < epsilon)
 			return AspectType.Aspect2x3;
-		if (Mathf.Abs(ratio - 3f / 4f) < c_Epsilon)
+		if (Mathf.Abs(ratio - 3f / 4f) < epsilon)
 			return AspectType.Aspect3x4;
 		return AspectType.Aspect9x16;
 	}
 
 	public static float CorrectionCoef()
 	{
-		return ((float)Screen.width / Screen.height) / c_RefRatio;
+		return ((float)Screen.width / Screen.height) / refRatio;
 	}
 
 	public static Vector3 CorrectPosition(Vector3 pos)

@@ -455,7 +455,6 @@ public class GameManScript : MonoBehaviour
 		m_bGameCenterInited = true;
 		try
 		{
-			Gpg.Game.OnConnected += PostScoresToLeaderBoard;
 			if (!Gpg.Game.IsConnected)
 				Gpg.Game.Connect();	// silent: the menu's buttons sign in
 		}
@@ -465,11 +464,11 @@ public class GameManScript : MonoBehaviour
 		}
 	}
 
-	// posted again on each connection (OnConnected); the stand-in has no call to submit a score: the real plug-in's goes here
+	// posted again on each connection (GUIMainMenu subscribes it to OnConnected)
 	public void PostScoresToLeaderBoard()
 	{
 		if (Gpg.Game.IsConnected)
-			print("Leaderboard total score: " + ProfileManScript.GetInstance().GetTotalScore());
+			Gpg.Game.SubmitScore(ProfileManScript.GetInstance().GetTotalScore());
 	}
 
 	public void ShowLeaderBoard()

@@ -8,8 +8,8 @@ public class AvalonLocalization : AvalonSingletonMonoBehaviourAuto<AvalonLocaliz
 {
 	public string defaultLanguage = "English";
 
-	const string c_TablePath = "Localization/Strings";
-	const string c_LanguagePref = "Language";
+	const string tablePath = "Localization/Strings";
+	const string languagePref = "Language";
 
 	private List<string> m_Languages;
 	private Dictionary<string, string[]> m_Strings;
@@ -30,7 +30,7 @@ public class AvalonLocalization : AvalonSingletonMonoBehaviourAuto<AvalonLocaliz
 		{
 			if (m_CurrentLanguage == null)
 			{
-				m_CurrentLanguage = KnownLanguage(PlayerPrefs.GetString(c_LanguagePref, defaultLanguage));
+				m_CurrentLanguage = KnownLanguage(PlayerPrefs.GetString(languagePref, defaultLanguage));
 			}
 			return m_CurrentLanguage;
 		}
@@ -62,7 +62,7 @@ public class AvalonLocalization : AvalonSingletonMonoBehaviourAuto<AvalonLocaliz
 	public void SwitchLanguage(string lang)
 	{
 		m_CurrentLanguage = KnownLanguage(lang);
-		PlayerPrefs.SetString(c_LanguagePref, m_CurrentLanguage);
+		PlayerPrefs.SetString(languagePref, m_CurrentLanguage);
 
 		// hidden menus too (the main menu while the settings show): every scene root's tree, inactive parts included
 		foreach (Object o in FindObjectsOfType(typeof(Transform)))
@@ -101,10 +101,10 @@ public class AvalonLocalization : AvalonSingletonMonoBehaviourAuto<AvalonLocaliz
 		m_Strings = new Dictionary<string, string[]>();
 		m_Languages = new List<string>();
 
-		TextAsset table = Resources.Load(c_TablePath) as TextAsset;
+		TextAsset table = Resources.Load(tablePath) as TextAsset;
 		if (table == null)
 		{
-			print("failed to load: " + c_TablePath);
+			print("failed to load: " + tablePath);
 		}
 		else
 		{
