@@ -62,6 +62,7 @@ public class GUILevelCompleteMenuScript : BaseGuiScript {
     /// Текущий уровень звездочек в анимации
     /// </summary>
     private int currentStar;
+    private GameObject[] m_Stars = new GameObject[3];
     private bool blocked;
 
     private void Awake()
@@ -91,6 +92,7 @@ public class GUILevelCompleteMenuScript : BaseGuiScript {
 
         
         obj.transform.parent = m_AnimatedBox.transform;
+        m_Stars[currentStar] = obj;
         obj.transform.localRotation = m_StarLocators[currentStar].transform.localRotation;
         obj.SetActive(true);
         obj.transform.localPosition = m_StarLocators[currentStar].transform.localPosition;
@@ -117,6 +119,14 @@ public class GUILevelCompleteMenuScript : BaseGuiScript {
         if(m_BackObjectIcon != null)
         {
             Destroy(m_BackObjectIcon);
+        }
+
+        foreach (GameObject star in m_Stars)
+        {
+            if (star != null)
+            {
+                Destroy(star);
+            }
         }
     }
 
@@ -152,6 +162,7 @@ public class GUILevelCompleteMenuScript : BaseGuiScript {
         m_StarLocators[1].SetActive(false);
         m_StarLocators[2].SetActive(false);
         currentStar = -1;
+        currentAnimation = null;
         
         m_LevelSelectBtn.AddValueChangedDelegate(LevelSelectClick);
         m_RestartBtn.AddValueChangedDelegate(RestartClick);
@@ -272,7 +283,7 @@ public class GUILevelCompleteMenuScript : BaseGuiScript {
         {
             m_fNowTime += Time.deltaTime;
             int score = (int)((m_fNowTime / m_ScoreTime) * m_iTargetScore);
-            if (score > m_iTargetScore )
+            if (score >= m_iTargetScore )
             {
                 score = m_iTargetScore;
                 FinishIncScore();
