@@ -40,6 +40,8 @@ public class GUILevelSelectMenuScript : BaseGuiScript {
     public override void Hide()
     {
         m_LevelList.ClearList(true);
+        m_BackBtn.RemoveValueChangedDelegate(BackBtnClick);
+        m_LevelList.RemoveItemSnappedDelegate(OnSnapItem);
     }
 
     public override void Show()
@@ -62,6 +64,7 @@ public class GUILevelSelectMenuScript : BaseGuiScript {
         {
             GameManScript.Instance.EnterTheme(0);
             levels = GameManScript.Instance.NumLevels;
+            theme = GameManScript.Instance.CurrentTheme;
         }
 
         var backselector = GetComponentInChildren(typeof(GUIThemeBackSelectorScript)) as GUIThemeBackSelectorScript;
@@ -191,7 +194,7 @@ public class GUILevelSelectMenuScript : BaseGuiScript {
 
     private void Update()
     {
-        if (Application.platform == RuntimePlatform.Android && Input.GetKey(KeyCode.Escape))
+        if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
         {
             BackBtnClick(new UIButton());
             return;

@@ -68,6 +68,7 @@ public class UIScrollList : MonoBehaviour
 	}
 
 	public void AddItemSnappedDelegate(ItemSnappedDelegate d) { m_Snapped += d; }
+	public void RemoveItemSnappedDelegate(ItemSnappedDelegate d) { m_Snapped -= d; }
 
 	// Snaps to the item at once and moves ScrollPosition there over `time` seconds of game time.
 	public void ScrollToItem(int index, float time)
