@@ -49,7 +49,7 @@ public class GUIThemeSelectMenuScript : BaseGuiScript
 		
 	void Update()
 	{
-		if (Application.platform == RuntimePlatform.Android && Input.GetKey(KeyCode.Escape))
+		if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
 		{
 			BackBtnClick(new UIButton());
 		}
@@ -174,6 +174,9 @@ public class GUIThemeSelectMenuScript : BaseGuiScript
 	public override void Hide()
 	{
 		m_List.ClearList(true);
+		m_Back.RemoveValueChangedDelegate(BackBtnClick);
+		m_TrophyRoom.RemoveValueChangedDelegate(TrophyRoomClick);
+		m_Stats.RemoveValueChangedDelegate(StatsClick);
 		m_HelpPanelCloseBtn.RemoveValueChangedDelegate(CloseBtnClick);
 		m_HelpPanelBuyOneBtn.RemoveValueChangedDelegate(BuyOneBtnClick);
 		m_HelpPanelBuyManyBtn.RemoveValueChangedDelegate(BuyManyBtnClick);
@@ -249,6 +252,7 @@ public class GUIThemeSelectMenuScript : BaseGuiScript
 		UIListItemContainer giftThemeItem = CreateItem(m_ThemeItems[count]);
 		giftThemeItem.gameObject.name = count.ToString();
 		giftThemeItem.transform.localPosition += m_Offset;
+		(giftThemeItem.gameObject.GetComponent(typeof(GUIThemeItemScript)) as GUIThemeItemScript).OnThemeClick += giftThemeItem_OnThemeClick;
 		
 		m_List.ScrollToItem(GameManScript.Instance.CurrentTheme,0);
 		
