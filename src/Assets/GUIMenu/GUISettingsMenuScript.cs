@@ -43,7 +43,7 @@ public class GUISettingsMenuScript : BaseGuiScript
 	
 	// Update is called once per frame
 	void Update () {
-        if (Application.platform == RuntimePlatform.Android && Input.GetKey(KeyCode.Escape))
+        if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
         {
             BackClick(new UIButton());
             return;

@@ -62,7 +62,7 @@ public class GUITrophyMenuScript : BaseGuiScript
 	
 	void Update()
 	{
-		if (Application.platform == RuntimePlatform.Android && Input.GetKey(KeyCode.Escape))
+		if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
 		{
 			BackBtnClick(new UIButton());
 		}

@@ -22,7 +22,7 @@ public class GUICreditsMenuScript : BaseGuiScript
 	
 	Color getColor(int ind)
 	{
-		return new Color(ind/(256*256), (ind%(256*256))/256, ind%256, 255);
+		return new Color(ind/(256*256)/255f, (ind%(256*256))/256/255f, ind%256/255f, 1);
 	}
 	 
 	UIListItemContainer CreateStyle(CreditsData cData)
@@ -181,7 +181,7 @@ public class GUICreditsMenuScript : BaseGuiScript
 	{
 		if(Application.platform == RuntimePlatform.Android)
 		{	
-			if(Input.GetKey(KeyCode.Escape))
+			if(Input.GetKeyDown(KeyCode.Escape))
 			{
 				BackClick(new UIButton());
 				return;

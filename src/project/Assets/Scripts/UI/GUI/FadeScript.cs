@@ -68,6 +68,7 @@ public class FadeScript : MonoBehaviour {
 		m_fDuration = duration;
 		m_State = State.FadeOut;
 		m_fTime = 0.0f;
+		m_FrameIndex = 0;
 		
 		if(isLong)
 		{
