@@ -456,9 +456,17 @@ public class JobTests
 			Assert.True(Camera.main.fov > 60f);
 			g.Tap("Play", 1f);
 			Assert.Equal(starsFont, GameObject.Find("Stars").GetComponent<SpriteText>().characterSize);
+			// the theme's material on the level atlas' texture: both get it
+			ContentSwitchManScript.MaterialInfo level = ContentSwitchManScript.Instance.LevelMaterials[0];
+			ContentSwitchManScript.MaterialInfo theme = ContentSwitchManScript.Instance.ThemeSpecificMaterials[0].MaterialsInfo[0];
+			theme.TexturePathSD = level.TexturePathSD;
+			theme.TexturePathHD = level.TexturePathHD;
+			theme.TexturePathSuperHD = level.TexturePathSuperHD;
 			g.Tap("Theme1", 1.5f);
 			g.Tap("1", 3f);
 			Assert.True(Camera.main.fov > 60f);
+			Assert.NotNull(level.Material.mainTexture);
+			Assert.Same(level.Material.mainTexture, theme.Material.mainTexture);
 			EZScreenPlacement pause = GameObject.Find("PauseBtn").GetComponent<EZScreenPlacement>();
 			Assert.True(pause.screenPos.x > 300f && pause.screenPos.y > 460f);
 		}

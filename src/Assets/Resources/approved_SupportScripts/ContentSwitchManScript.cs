@@ -152,7 +152,7 @@ public class ContentSwitchManScript : MonoBehaviour {
 		
 		EContentType contentType = ContentType;
 		
-		Dictionary<string, Material> loadAssets = new Dictionary<string, Material>();
+		Dictionary<string, List<Material>> loadAssets = new Dictionary<string, List<Material>>();
 
 		foreach(FontInfo a in fontsInfo)
 		{
@@ -207,7 +207,11 @@ public class ContentSwitchManScript : MonoBehaviour {
 
 			dictStr = dictStr.Substring(PreStr.Length, dictStr.Length - PreStr.Length - ext.Length);
 
-			loadAssets.Add(dictStr, a.Material);
+			if (!loadAssets.ContainsKey(dictStr))
+			{
+				loadAssets.Add(dictStr, new List<Material>());
+			}
+			loadAssets[dictStr].Add(a.Material);
 		}
 
 
@@ -229,7 +233,7 @@ public class ContentSwitchManScript : MonoBehaviour {
 		loadedAssets = newDict;
 
 		
-		foreach(KeyValuePair<string, Material> pair in loadAssets)
+		foreach(KeyValuePair<string, List<Material>> pair in loadAssets)
 		{
 			Texture texture1 = null;
 			
@@ -248,7 +252,10 @@ public class ContentSwitchManScript : MonoBehaviour {
 				texture1 = texture2;
 			}
 			
-			pair.Value.mainTexture = texture1;
+			foreach(Material material in pair.Value)
+			{
+				material.mainTexture = texture1;
+			}
 		}
 		
 		UnityEngine.Object[] gameObjects = UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
