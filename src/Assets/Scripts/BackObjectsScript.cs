@@ -17,6 +17,7 @@ public class BackObjectsScript : MonoBehaviour
 	
 	private bool m_bFallingDown;
 	private float m_fFallTime;
+	private float m_fFallStartY;
 	private Vector3 m_v3CurrentFallingPos = new Vector3();
 	
 	
@@ -94,6 +95,7 @@ public class BackObjectsScript : MonoBehaviour
 			
 			m_bFallingDown = true;
 			m_v3CurrentFallingPos = transform.parent.transform.position;
+			m_fFallStartY = m_v3CurrentFallingPos.y;
 		}
 	}
 	
@@ -102,7 +104,7 @@ public class BackObjectsScript : MonoBehaviour
 		if(m_bFallingDown)
 		{
 			m_fFallTime += Time.deltaTime;
-			m_v3CurrentFallingPos.y = transform.parent.transform.position.y - m_fStartFallSpeed * m_fFallTime - m_fFallGravity * m_fFallTime * m_fFallTime / 2f;
+			m_v3CurrentFallingPos.y = m_fFallStartY - m_fStartFallSpeed * m_fFallTime - m_fFallGravity * m_fFallTime * m_fFallTime / 2f;
 			transform.parent.position = m_v3CurrentFallingPos;
 			
 			if(m_v3CurrentFallingPos.y < -13f)
@@ -114,7 +116,7 @@ public class BackObjectsScript : MonoBehaviour
 		m_fTimer -= Time.deltaTime;
 		if(m_fTimer < 0f)
 		{
-			if(m_Man)
+			if(m_Man && !m_bFallingDown)
 				m_Man.RemoveMe (this, false, false);
 			
 			Destroy (transform.parent.gameObject);

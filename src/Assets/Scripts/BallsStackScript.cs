@@ -237,6 +237,7 @@ public class BallsStackScript : MonoBehaviour
 		
 		int loopLimit = 100;
 		for (int loopCnt = 0; loopCnt < loopLimit && m_State != AnimState.Inactive; ++loopCnt) {
+			m_fTime = float.MaxValue;	// each step ends its animation state
 			Update();
 		}
 		

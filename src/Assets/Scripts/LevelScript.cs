@@ -351,11 +351,11 @@ public class LevelScript : MonoBehaviour
 		// init new game
 		//
 
-		s_bNewGame = false;
 		RecreateBallsStack();
 
 		// post start event
 		EventManScript.GetInstance().OnLevelStart( currentLevel, s_bNewGame, s_bRestarting, CalculateNumberOfBlocks(), m_iNumBalls );
+		s_bNewGame = false;
 		
 		// mouse movement
 		if (Camera.main != null && m_BallLocatorObject != null) {
@@ -722,9 +722,10 @@ public class LevelScript : MonoBehaviour
 			m_TmpAch = GUI.TextField(m_DebugAchInput, m_TmpAch);
 			
 			if ( GUI.Button(m_DebugAchInputBtn, "ach") ) {
-				int iBtn = int.Parse(m_TmpAch);
+				int iBtn;
 				
-				AchieveManScript.Instance.SetAchive((AchieveManScript.EAchieve) iBtn);
+				if ( int.TryParse(m_TmpAch, out iBtn) )
+					AchieveManScript.Instance.SetAchive((AchieveManScript.EAchieve) iBtn);
 			}
 		}
 		

@@ -114,6 +114,10 @@ public class BlockScript : MonoBehaviour
 
 		if(m_HpStages != null && m_HpStages.Length > 0)
 		{
+			//already destroyed, waits for its deferred destruction
+			if(m_Hp <= 0)
+				return true;
+
 			int OldHp = m_Hp;
 
 			//little ball hits are ignored
@@ -132,7 +136,7 @@ public class BlockScript : MonoBehaviour
 			if(m_Hp > 0)
 			for(int i = 0; i < m_HpStages.Length; i++)
 			{
-				bool IsInStage = (OldHp > m_HpStages[i]) && (m_Hp < m_HpStages[i]);
+				bool IsInStage = (OldHp > m_HpStages[i]) && (m_Hp <= m_HpStages[i]);
 
 				if(IsInStage)
 				{

@@ -54,6 +54,7 @@ public class AvalonSingletonMonoBehaviourAuto<T> : MonoBehaviour
 			return false;
 		}
 		
+		_instance = this as T;
 		return true;
 	}
 	
