@@ -473,6 +473,14 @@ public class JobTests
 	}
 
 	[Fact]
+	public void Job19_PoseFixMovesOnceOnANarrowHDScreen()
+	{
+		// 540x960 is both narrow and HD: the Achievements button's x1.1 fix applies once
+		using (Game g = new Game(true, 540, 960))
+			Assert.Equal(-3.3f, GameObject.Find("Achievements").transform.position.y, 2);
+	}
+
+	[Fact]
 	public void Job20_FadesThePandaAndLevelEffectsRun()
 	{
 		using (Game g = new Game())

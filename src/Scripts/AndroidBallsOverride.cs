@@ -37,10 +37,10 @@ public class AndroidBallsOverride : AndroidFixes {
 	
 	private void doOverride(AndroidOverrides obj) {
 		if(obj.otherDist != 0) {
-			script.m_OtherDist = 0.06f;
+			script.m_OtherDist = obj.otherDist;
 		}
 		if(obj.scale != 0){
-			script.m_Scale = 0.6f;
+			script.m_Scale = obj.scale;
 		}
 	}
 }

@@ -20,7 +20,7 @@ public class PanPoseFix : PanFixes
         {
             doRepos();
         }
-        if (includeHD)
+        else if (includeHD)
         {
             if (CheckHDPlatform)
             {

@@ -8,7 +8,7 @@ public class PanShaderFix : PanFixes
         {
             Shader shader = Shader.Find("Mobile/Diffuse");
             renderer.material.shader = shader;
-            renderer.material.SetTexture("Base", texture);
+            renderer.material.SetTexture("_MainTex", texture);
             foreach (Transform child in transform)
             {
               if(child.name == "Shadow")
