@@ -91,6 +91,7 @@ public class TutorialClipManScript : MonoBehaviour
 			
 			m_TableObjectsClone.SetActive(true);
 			OnTableObjects = m_TableObjectsClone;
+			m_TableObjectsClone = null;
 		}
 		
 		LevelScript.Instance.SetHudBlock(false);

@@ -24,12 +24,12 @@ public class TutorialClipSpriteColorChangeActionScript : TutorialActionScript
 		
 		Color color = Color.Lerp(m_ColorFrom, m_ColorTo, t);
 		
-		if( m_Sprite.gameObject.activeInHierarchy == false && color.a > float.MinValue)
+		if( m_Sprite.gameObject.activeInHierarchy == false && color.a > 0)
 		{
 			m_Sprite.gameObject.SetActive(true);
 		}
 		
-		if( m_Sprite.gameObject.activeInHierarchy == true && color.a <= float.MinValue)
+		if( m_Sprite.gameObject.activeInHierarchy == true && color.a <= 0)
 		{
 			m_Sprite.gameObject.SetActive(false);
 		}

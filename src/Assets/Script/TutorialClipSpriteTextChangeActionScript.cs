@@ -24,12 +24,12 @@ public class TutorialClipTextColorChangeActionScript : TutorialActionScript
 		
 		Color color = Color.Lerp(m_ColorFrom, m_ColorTo, t);
 		
-		if( m_Text.gameObject.activeInHierarchy == false && color.a > float.MinValue)
+		if( m_Text.gameObject.activeInHierarchy == false && color.a > 0)
 		{
 			m_Text.gameObject.SetActive(true);
 		}
 		
-		if( m_Text.gameObject.activeInHierarchy == true && color.a <= float.MinValue)
+		if( m_Text.gameObject.activeInHierarchy == true && color.a <= 0)
 		{
 			m_Text.gameObject.SetActive(false);
 		}

@@ -15,7 +15,9 @@ public class TutorialScript : MonoBehaviour
 			newMsg.transform.parent = Camera.mainCamera.transform;
             newMsg.transform.localPosition = pos;
             newMsg.transform.localRotation = rot;
-            GameObject textObject = GameObject.FindWithTag("TutorialText");
+            GameObject textObject = null;
+            foreach (Transform child in newMsg.GetComponentsInChildren<Transform>())
+                if (!textObject && child.CompareTag("TutorialText")) textObject = child.gameObject;
             if (!textObject)
             {
                 print("not found");
