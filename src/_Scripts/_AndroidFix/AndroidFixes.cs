@@ -52,7 +52,7 @@ public class AndroidFixes : MonoBehaviour {
                     break;
 
                 case Resolutions.r_480_800:
-                    if (Screen.width == 480 && Screen.height > 700 && Screen.height <= 854)
+                    if (Screen.width == 480 && Screen.height > 700 && Screen.height <= 800)
                         return true;
                     break;
 
