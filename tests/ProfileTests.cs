@@ -159,6 +159,22 @@ public class ProfileTests
 	}
 
 	[Fact]
+	public void ANewProfileBecomesCurrentAndEachProfileKeepsItsStatistics()
+	{
+		using (Game g = new Game())
+		{
+			Profile.GetStats().Cubes = 3;
+			Profile.SaveStats();
+			Profile.CreateNewProfile("Second");
+			Assert.Equal(1, Profile.GetCurrentProfile());
+			Assert.Equal(LS.Opened, Profile.GetLevelInfo(0, 0).Status);
+			Assert.Equal(0, Profile.GetStats().Cubes);
+			Profile.SetCurrentProfile(0);
+			Assert.Equal(3, Profile.GetStats().Cubes);
+		}
+	}
+
+	[Fact]
 	public void AnOlderProfileVersionStartsAfreshButKeepsPurchases()
 	{
 		using (Game g = new Game(false))

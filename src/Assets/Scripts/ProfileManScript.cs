@@ -403,8 +403,8 @@ public class ProfileManScript:MonoBehaviour {
             m_ProfilesData[prof].TutorialHintIds = new int[linearIndex];
             for (int i = 0; i < m_ProfilesData[prof].NumTutorialHints; i++)
                 m_ProfilesData[prof].TutorialHintIds[i] = PlayerPrefs.GetInt(Profile + "_TutorialHint" + i.ToString());
+            m_ProfilesData[prof].Statistic = new Stats();
         }
-        m_ProfilesData[m_iCurrentIndex].Statistic = new Stats();
         LoadStats();
         if (newThemeOpened)
         {
@@ -793,6 +793,7 @@ public class ProfileManScript:MonoBehaviour {
         m_iCurrentIndex = Index;
         //get Profile key
         PlayerPrefs.SetInt("CurrentProfileIndex", Index);
+        LoadStats();
 
     }
     public void CreateNewProfile(string Name)
@@ -825,6 +826,7 @@ public class ProfileManScript:MonoBehaviour {
         AchieveManScript.ResetForProfile(Profile);
         PlayerPrefs.SetInt("CurrentProfileIndex", NumProfiles);
         m_iCurrentIndex = NumProfiles;
+        LoadProfileData();
     }
     public void SetSoundVolumes(bool SfxMuted, bool MusicMuted, float MusicVolume, float SfxVolume)
     {
