@@ -427,6 +427,7 @@ public class JobTests
 		using (Game g = new Game())
 		{
 			g.CompleteFirstLevel();
+			Profile.GetStats().StrikeCount = 1;
 			g.Wait(3f);
 			g.Tap("NextBtn", 3f);
 			g.Tap("PauseBtn", 0.2f);
@@ -442,6 +443,7 @@ public class JobTests
 			Assert.Contains("button 1\ntext LevelNumber: 1\ntext LevelStatus: 2 stars\nbutton 2\ntext LevelNumber: 2\ntext LevelStatus: open\n", g.Screen);
 			Assert.Equal(700, Profile.GetTotalScore());
 			Assert.Equal(3, Profile.GetStats().Cubes);
+			Assert.Equal(1, Profile.GetStats().StrikeCount);
 		}
 	}
 

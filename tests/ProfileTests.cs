@@ -99,6 +99,7 @@ public class ProfileTests
 			Assert.Equal(LS.CompleteStar3, Profile.GetTrophyLevel(0).Status);
 			g.Restart();
 			Assert.Equal(LS.CompleteStar3, Profile.GetTrophyLevel(0).Status);
+			Assert.Equal(100000, Profile.GetTotalScore());
 		}
 	}
 

@@ -237,6 +237,7 @@ public class ProfileManScript:MonoBehaviour {
         stats.TimePlayed = PlayerPrefs.GetFloat(sKey + "TimePlayed", 0);
         stats.BallThrown = PlayerPrefs.GetInt(sKey + "BallThrown",0);
         stats.BallBadShots = PlayerPrefs.GetInt(sKey + "BallBadShots",0);
+        stats.StrikeCount = PlayerPrefs.GetInt(sKey + "StrikeCount",0);
 
         stats.ComboRow6x = PlayerPrefs.GetInt(sKey + "ComboRow6x",0);
         stats.ComboSeq6x = PlayerPrefs.GetInt(sKey + "ComboSeq6x",0);
@@ -357,6 +358,7 @@ public class ProfileManScript:MonoBehaviour {
             {
                 string Key = Profile + "_Trophy_Level" + i.ToString();
                 m_ProfilesData[prof].TrophyLevels[i].Status = (LevelStatus)PlayerPrefs.GetInt(Key + "_Status", 0);
+                m_ProfilesData[prof].TrophyLevels[i].Score = PlayerPrefs.GetInt(Key + "_Score", 0);
             }
 
             //Load The curren theme
