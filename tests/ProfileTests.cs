@@ -19,6 +19,7 @@ public class ProfileTests
 	[InlineData(500, 1, 700, 2, true, true, 700, 2)]	// better score: a new record
 	[InlineData(700, 2, 600, 3, false, false, 600, 3)]	// lower score, more stars: the stars count
 	[InlineData(700, 2, 600, 1, false, false, 700, 2)]	// worse: kept as it was
+	[InlineData(600, 3, 700, 2, true, true, 700, 3)]	// better score, fewer stars: the stars kept
 	public void ALevelResultKeepsTheBetterOne(int oldScore, int oldStars, int score, int stars, bool record, bool updated, int keptScore, int keptStars)
 	{
 		using (Game g = new Game())
@@ -97,6 +98,7 @@ public class ProfileTests
 			Assert.Equal(LS.CompleteStar3, Profile.GetTrophyLevel(0).Status);
 			GameManScript.Instance.LevelPreEnd(0);
 			Assert.Equal(LS.CompleteStar3, Profile.GetTrophyLevel(0).Status);
+			Assert.Equal(100000, Profile.GetTrophyLevel(0).Score);
 			g.Restart();
 			Assert.Equal(LS.CompleteStar3, Profile.GetTrophyLevel(0).Status);
 			Assert.Equal(100000, Profile.GetTotalScore());

@@ -309,7 +309,7 @@ public class GameManScript : MonoBehaviour
 
 		if (m_bInTrophyLevel)
 		{
-			// keep the best stars: the profile stores the status it is given
+			// keep the best stars
 			ProfileManScript.LevelStatus oldStatus = prof.GetTrophyLevel(m_CurrentLevel).Status;
 			if (oldStatus > status)
 				status = oldStatus;

@@ -978,9 +978,10 @@ public class ProfileManScript:MonoBehaviour {
             newRecord=true;
             PlayerPrefs.SetInt(Profile + "_Score", Score);
         }
-        PlayerPrefs.SetInt(Profile + "_Status", (int)Status);
-        m_ProfilesData[m_iCurrentIndex].TrophyLevels[Level].Status = Status;
-        m_ProfilesData[m_iCurrentIndex].TrophyLevels[Level].Score = Score;
+        LevelStatus OldStatus = m_ProfilesData[m_iCurrentIndex].TrophyLevels[Level].Status;
+        PlayerPrefs.SetInt(Profile + "_Status", (int)(Status > OldStatus ? Status : OldStatus));
+        m_ProfilesData[m_iCurrentIndex].TrophyLevels[Level].Status = Status > OldStatus ? Status : OldStatus;
+        m_ProfilesData[m_iCurrentIndex].TrophyLevels[Level].Score = newRecord ? Score : oldScore;
         if (Status > LevelStatus.Complete)
         {
             int stars, allStars;
@@ -1081,9 +1082,9 @@ public class ProfileManScript:MonoBehaviour {
             newRecord = true;
             if (OldScore != 0) recordUpdated = true;
             PlayerPrefs.SetInt(LevelKey + "_Score", Score);
-            PlayerPrefs.SetInt(LevelKey + "_Status", (int)Status);
+            PlayerPrefs.SetInt(LevelKey + "_Status", (int)(Status > OldStatus ? Status : OldStatus));
             m_ProfilesData[m_iCurrentIndex].Themes[Theme].LevelsInfo[Level].Score = Score;
-            m_ProfilesData[m_iCurrentIndex].Themes[Theme].LevelsInfo[Level].Status = Status;
+            m_ProfilesData[m_iCurrentIndex].Themes[Theme].LevelsInfo[Level].Status = Status > OldStatus ? Status : OldStatus;
         }
         else
             if ((int)Status > (int)OldStatus)
