@@ -113,7 +113,7 @@ public class GameManScript : MonoBehaviour
 			int linear = prof.GetLevelInfo(CurrentTheme, m_CurrentLevel).LinearIndex;
 			if (linear == 0)
 			{
-				// themes opened since the profile was loaded have no numbers yet
+				// a level without its number yet: number them all
 				prof.UpdateLevelsNumbers();
 				linear = prof.GetLevelInfo(CurrentTheme, m_CurrentLevel).LinearIndex;
 			}

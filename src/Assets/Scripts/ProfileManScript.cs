@@ -300,9 +300,9 @@ public class ProfileManScript:MonoBehaviour {
 
     public void UpdateLevelsNumbers()
     {
-        int iCurLevel = 1;
         for (int prof = 0; prof < m_ProfilesData.Length; prof++)
         {
+            int iCurLevel = 1;
             for (int themeIndex = 0; themeIndex < (m_ProfilesData[prof].Themes).Length; themeIndex++)
                 for (int levelIndex = 0; levelIndex < m_ProfilesData[prof].Themes[themeIndex].LevelsInfo.Length; levelIndex++)
                 {
@@ -364,6 +364,7 @@ public class ProfileManScript:MonoBehaviour {
             //Load The curren theme
             m_ProfilesData[prof].CurrentTheme = PlayerPrefs.GetInt(Profile + "_CurrentTheme", 0);
             m_ProfilesData[prof].LastLevel = PlayerPrefs.GetInt(Profile + "_LastLevel", 0);
+            m_ProfilesData[prof].LastTheme = PlayerPrefs.GetInt(Profile + "_LastTheme", 0);
             m_ProfilesData[prof].NewThemeShowingIndex = PlayerPrefs.GetInt(Profile + "_NewThemeShowingIndex", -1);
             //get all themes info
             int ThemesCount = PlayerPrefs.GetInt(Profile + "_Themes");
@@ -407,6 +408,7 @@ public class ProfileManScript:MonoBehaviour {
                 m_ProfilesData[prof].TutorialHintIds[i] = PlayerPrefs.GetInt(Profile + "_TutorialHint" + i.ToString());
             m_ProfilesData[prof].Statistic = new Stats();
         }
+        UpdateLevelsNumbers();
         LoadStats();
         if (newThemeOpened)
         {
