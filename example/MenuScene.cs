@@ -251,8 +251,8 @@ public static class MenuScene
 		ss.animLength = 1.5f;
 		Audio(panda);
 		GUIMainMenuAvatar avatar = Add<GUIMainMenuAvatar>(panda);
-		GUIMainMenuAvatar.eState[] idle = { GUIMainMenuAvatar.eState.Idle_normal0, GUIMainMenuAvatar.eState.Idle_normal1, GUIMainMenuAvatar.eState.Idle_normal2, GUIMainMenuAvatar.eState.Idle_smile1, GUIMainMenuAvatar.eState.Idle_smile2 };
-		GUIMainMenuAvatar.eState[] push = { GUIMainMenuAvatar.eState.Idle_smile0, GUIMainMenuAvatar.eState.PushAvatar, GUIMainMenuAvatar.eState.PushManyAvatar, GUIMainMenuAvatar.eState.BadShotAgain };
+		GUIMainMenuAvatar.eState[] idle = { GUIMainMenuAvatar.eState.Idle_normal0, GUIMainMenuAvatar.eState.Idle_normal1, GUIMainMenuAvatar.eState.Idle_normal2, GUIMainMenuAvatar.eState.Idle_smile1, GUIMainMenuAvatar.eState.Idle_smile2, GUIMainMenuAvatar.eState.Idle_smile0 };
+		GUIMainMenuAvatar.eState[] push = { GUIMainMenuAvatar.eState.PushAvatar, GUIMainMenuAvatar.eState.PushManyAvatar, GUIMainMenuAvatar.eState.BadShotAgain };
 		avatar.m_IdleAnimations = Array.ConvertAll(idle, s => new GUIMainMenuAvatar.AnimationInfo { m_State = s, m_Prob = s == GUIMainMenuAvatar.eState.Idle_normal0 ? 4 : 1, m_Sound = s == GUIMainMenuAvatar.eState.Idle_smile1 ? Clip("panda_laugh") : null });
 		avatar.m_PushAnimations = Array.ConvertAll(push, s => new GUIMainMenuAvatar.AnimationInfo { m_State = s, m_Prob = 1, m_Sound = Clip("panda_" + s) });
 		avatar.PandaCollider = Sphere(panda, 1.5f);

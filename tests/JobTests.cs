@@ -487,7 +487,12 @@ public class JobTests
 	{
 		using (Game g = new Game())
 		{
-			g.Host.Click(160, 240);
+			AudioSource pandaSound = GameObject.Find("Panda").GetComponent<AudioSource>();
+			for (int i = 0; i < 12; i++)
+			{
+				g.Host.Click(160, 240);
+				Assert.Equal("panda_" + pandaSound.GetComponent<SuperSprite>().AnimName, pandaSound.clip.name);
+			}
 			Assert.Contains("PlayPush", g.Log);
 
 			Assert.True(g.Host.Tap("Play"));

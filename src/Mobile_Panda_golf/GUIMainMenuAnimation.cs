@@ -108,13 +108,13 @@ public class GUIMainMenuAvatar : MonoBehaviour {
         m_State = state;
         m_SpriteScript.PlayAnim(m_State.ToString());
 
-        if (m_State < eState.Idle_smile0)
+        if (m_State <= eState.Idle_smile0)
         {
             audio.clip = m_IdleAnimations[(int)state - 1].m_Sound;
         }
         else
         {
-            audio.clip = m_PushAnimations[(int)state - (int)eState.Idle_smile0].m_Sound;
+            audio.clip = m_PushAnimations[(int)state - (int)eState.PushAvatar].m_Sound;
         }
 
         if (audio.clip != null)
