@@ -109,15 +109,7 @@ public class GameManScript : MonoBehaviour
 		{
 			if (m_bInTrophyLevel)
 				return m_CurrentLevel + 1;
-			ProfileManScript prof = ProfileManScript.GetInstance();
-			int linear = prof.GetLevelInfo(CurrentTheme, m_CurrentLevel).LinearIndex;
-			if (linear == 0)
-			{
-				// a level without its number yet: number them all
-				prof.UpdateLevelsNumbers();
-				linear = prof.GetLevelInfo(CurrentTheme, m_CurrentLevel).LinearIndex;
-			}
-			return linear;
+			return ProfileManScript.GetInstance().GetLevelInfo(CurrentTheme, m_CurrentLevel).LinearIndex;
 		}
 	}
 

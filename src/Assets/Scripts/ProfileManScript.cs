@@ -219,7 +219,6 @@ public class ProfileManScript:MonoBehaviour {
 
         PlayerPrefs.SetInt("ProfileVersion", m_ProfileVersion);
         CreateNewProfile("Default");
-        LoadProfileData();
         UpdateForOpeningThemes(0);
         AchieveManScript.Instance.ReloadAchieves();
     }
@@ -981,8 +980,9 @@ public class ProfileManScript:MonoBehaviour {
             PlayerPrefs.SetInt(Profile + "_Score", Score);
         }
         LevelStatus OldStatus = m_ProfilesData[m_iCurrentIndex].TrophyLevels[Level].Status;
-        PlayerPrefs.SetInt(Profile + "_Status", (int)(Status > OldStatus ? Status : OldStatus));
-        m_ProfilesData[m_iCurrentIndex].TrophyLevels[Level].Status = Status > OldStatus ? Status : OldStatus;
+        LevelStatus BestStatus = Status > OldStatus ? Status : OldStatus;
+        PlayerPrefs.SetInt(Profile + "_Status", (int)BestStatus);
+        m_ProfilesData[m_iCurrentIndex].TrophyLevels[Level].Status = BestStatus;
         m_ProfilesData[m_iCurrentIndex].TrophyLevels[Level].Score = newRecord ? Score : oldScore;
         if (Status > LevelStatus.Complete)
         {
@@ -1083,10 +1083,11 @@ public class ProfileManScript:MonoBehaviour {
         {
             newRecord = true;
             if (OldScore != 0) recordUpdated = true;
+            LevelStatus BestStatus = Status > OldStatus ? Status : OldStatus;
             PlayerPrefs.SetInt(LevelKey + "_Score", Score);
-            PlayerPrefs.SetInt(LevelKey + "_Status", (int)(Status > OldStatus ? Status : OldStatus));
+            PlayerPrefs.SetInt(LevelKey + "_Status", (int)BestStatus);
             m_ProfilesData[m_iCurrentIndex].Themes[Theme].LevelsInfo[Level].Score = Score;
-            m_ProfilesData[m_iCurrentIndex].Themes[Theme].LevelsInfo[Level].Status = Status > OldStatus ? Status : OldStatus;
+            m_ProfilesData[m_iCurrentIndex].Themes[Theme].LevelsInfo[Level].Status = BestStatus;
         }
         else
             if ((int)Status > (int)OldStatus)
