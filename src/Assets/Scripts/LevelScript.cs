@@ -281,7 +281,7 @@ public class LevelScript : MonoBehaviour
 	public GameObject BackObjectHitIconPrefab { get; set; }
 	public BackObjectsListScript.Types BackObjectHitType { get; set; }
 	
-	private Dictionary<string, List<GameObject>> dict = new Dictionary<string, List<GameObject>>();
+	private Dictionary<string, List<GameObject>> soundChannels = new Dictionary<string, List<GameObject>>();
 	private GameObject soundChannelsRoot;
 	
 	public void RegisterChanneledSound(string id, int maxChannels)
@@ -293,13 +293,13 @@ public class LevelScript : MonoBehaviour
 			go.AddComponent(typeof(AudioSource));
 			list.Add(go);
 		}
-		dict.Add(id, list);
+		soundChannels.Add(id, list);
 	}
 	
 	public bool PlayChanneledSound(string id, AudioClip clip, Vector3 pos)
 	{
 		List<GameObject> list;
-		if (dict.TryGetValue(id, out list)) {
+		if (soundChannels.TryGetValue(id, out list)) {
 			foreach (var item in list) {
 				if (!item.audio.isPlaying) {
 					item.audio.clip = clip;
@@ -500,8 +500,7 @@ public class LevelScript : MonoBehaviour
 
 	private int CalculateNumberOfBlocks()
 	{
-		GameObject[] blocks = GameObject.FindGameObjectsWithTag("Block");
-		return blocks.Length;
+		return GameObject.FindGameObjectsWithTag("Block").Length;
 	}
 
 	// sound functions
@@ -802,8 +801,7 @@ public class LevelScript : MonoBehaviour
 			
 		} else {
 			
-			bool isBonus = BonusPrefab.CompareTag("Bonus");
-			if (isBonus) {
+			if (BonusPrefab.CompareTag("Bonus")) {
 				Object.Instantiate(BonusPrefab, FromBlock.transform.position, Quaternion.identity);
 			}	
 			
