@@ -701,9 +701,9 @@ public class ProfileManScript:MonoBehaviour {
 
     public void SetTrophy(int Theme, BackObjectsListScript.Types type, bool value)
     {
-        string Profile = "Profile" + m_ProfilesData[m_iCurrentIndex].id.ToString() + "_Trophy" + ((int)type).ToString();
+        string TrophyKey = "Profile" + m_ProfilesData[m_iCurrentIndex].id.ToString() + "_Trophy" + ((int)type).ToString();
         m_ProfilesData[m_iCurrentIndex].TrophyObjects[(int)type] = value;
-        PlayerPrefs.SetInt(Profile, (value ? 1 : 0));
+        PlayerPrefs.SetInt(TrophyKey, (value ? 1 : 0));
 
         int levelCount = m_ProfilesData[m_iCurrentIndex].TrophyLevels.Length;
         for (int i = 0; i < levelCount; i++)
@@ -932,17 +932,15 @@ public class ProfileManScript:MonoBehaviour {
 		if (GameManScript.Instance.InTrophyLevel()) 
 		{
             print("Current level: " + GameManScript.Instance.CurrentLevel);
-            string Profile = "Profile" + m_ProfilesData[m_iCurrentIndex].id.ToString() + "_Trophy_Level" + GameManScript.Instance.CurrentLevel.ToString() + "_Score";
-            int Score = PlayerPrefs.GetInt(Profile, 0);
-            return Score;
+            string ScoreKey = "Profile" + m_ProfilesData[m_iCurrentIndex].id.ToString() + "_Trophy_Level" + GameManScript.Instance.CurrentLevel.ToString() + "_Score";
+            return PlayerPrefs.GetInt(ScoreKey, 0);
 		}
 		else
 		{
 			int theme=GameManScript.Instance.CurrentTheme;
 			int level = GameManScript.Instance.CurrentLevel;
-			string Profile = "Profile" + m_ProfilesData[m_iCurrentIndex].id.ToString() + "_Theme"+theme+"_Level"+level+"_Score";
-			int Score = PlayerPrefs.GetInt(Profile, 0);
-			return Score;
+			string ScoreKey = "Profile" + m_ProfilesData[m_iCurrentIndex].id.ToString() + "_Theme"+theme+"_Level"+level+"_Score";
+			return PlayerPrefs.GetInt(ScoreKey, 0);
 		}
 	}
     public void OpenTheme(int Theme)
@@ -1001,10 +999,10 @@ public class ProfileManScript:MonoBehaviour {
         {
             for (int intLevel = 0; intLevel < m_ProfilesData[m_iCurrentIndex].Themes[theme].LevelsInfo.Length; intLevel++)
             {
-                int itheme = m_ProfilesData[m_iCurrentIndex].Themes[theme].LevelsInfo[intLevel].RestartsCount;
-                if (maxRestarts < itheme)
+                int restarts = m_ProfilesData[m_iCurrentIndex].Themes[theme].LevelsInfo[intLevel].RestartsCount;
+                if (maxRestarts < restarts)
                 {
-                    maxRestarts = itheme;
+                    maxRestarts = restarts;
                     level = m_ProfilesData[m_iCurrentIndex].Themes[theme].LevelsInfo[intLevel].LinearIndex;
                 }
             }
@@ -1017,8 +1015,7 @@ public class ProfileManScript:MonoBehaviour {
     {
         m_ProfilesData[m_iCurrentIndex].Themes[Theme].LevelsInfo[Level].RestartsCount++;
         string LevelKey = "Profile" + m_ProfilesData[m_iCurrentIndex].id.ToString() + "_Theme" + Theme + "_Level" + Level;
-        int count = m_ProfilesData[m_iCurrentIndex].Themes[Theme].LevelsInfo[Level].RestartsCount;
-        PlayerPrefs.SetInt(LevelKey + "_RestartsCount", count);
+        PlayerPrefs.SetInt(LevelKey + "_RestartsCount", m_ProfilesData[m_iCurrentIndex].Themes[Theme].LevelsInfo[Level].RestartsCount);
 
     }
 
@@ -1118,9 +1115,9 @@ public class ProfileManScript:MonoBehaviour {
                     if (Level + 1 >= lastOpenedLevelsInTheme)
                         PlayerPrefs.SetInt("Profile" + m_ProfilesData[m_iCurrentIndex].id.ToString() + "_Theme" + Theme + "_Levels", Level + 2);
                     m_ProfilesData[m_iCurrentIndex].Themes[Theme].LevelsInfo[Level + 1].Status = LevelStatus.Opened;
-                    string LevelKeyM1 = "Profile" + m_ProfilesData[m_iCurrentIndex].id.ToString() + "_Theme" + Theme + "_Level" + (Level + 1).ToString();
-                    PlayerPrefs.SetInt(LevelKeyM1 + "_Score", 0);
-                    PlayerPrefs.SetInt(LevelKeyM1 + "_Status", (int)LevelStatus.Opened);
+                    string NextLevelKey = "Profile" + m_ProfilesData[m_iCurrentIndex].id.ToString() + "_Theme" + Theme + "_Level" + (Level + 1).ToString();
+                    PlayerPrefs.SetInt(NextLevelKey + "_Score", 0);
+                    PlayerPrefs.SetInt(NextLevelKey + "_Status", (int)LevelStatus.Opened);
                 }
             }
             else
