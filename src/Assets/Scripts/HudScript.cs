@@ -26,8 +26,8 @@ public class HudScript : BaseGuiScript
 	
 	bool m_bPaused = false;
 	bool m_bBlocked = false;
-	int m_bNeedToPause = 0;
-	int m_bNeedToResume = 0;
+	int m_iNeedToPause = 0;
+	int m_iNeedToResume = 0;
 	float m_fLastClickTime = 0;
 	
 	float m_fRestartAvoidTimer = 1;
@@ -101,12 +101,12 @@ public class HudScript : BaseGuiScript
 	{
 		bool sfxMute = !value;
 		
-		float sfxVolume = 0;
 		float musicVolume = 0;
+		float sfxVolume = 0;
+		bool savedSfxMute;
 		bool musicMute;
-		bool sfxMute2;
-		ProfileManScript.GetInstance().GetSoundVolumes(out sfxVolume, out musicVolume, out musicMute, out sfxMute2);
-		ProfileManScript.GetInstance().SetSoundVolumes(sfxMute, sfxMute2, sfxVolume, musicVolume);
+		ProfileManScript.GetInstance().GetSoundVolumes(out musicVolume, out sfxVolume, out savedSfxMute, out musicMute);
+		ProfileManScript.GetInstance().SetSoundVolumes(sfxMute, musicMute, musicVolume, sfxVolume);
 		
 		SoundManScript.GetInstance().SfxMuted = sfxMute;
 	}
@@ -115,12 +115,12 @@ public class HudScript : BaseGuiScript
 	{
 		bool musicMute = !value;
 		
-		float sfxVolume = 0;
 		float musicVolume = 0;
-		bool musicMute2;
+		float sfxVolume = 0;
 		bool sfxMute;
-		ProfileManScript.GetInstance().GetSoundVolumes(out sfxVolume, out musicVolume, out musicMute2, out sfxMute);
-		ProfileManScript.GetInstance().SetSoundVolumes(musicMute2, musicMute, sfxVolume, musicVolume);
+		bool savedMusicMute;
+		ProfileManScript.GetInstance().GetSoundVolumes(out musicVolume, out sfxVolume, out sfxMute, out savedMusicMute);
+		ProfileManScript.GetInstance().SetSoundVolumes(sfxMute, musicMute, musicVolume, sfxVolume);
 		
 		SoundManScript.GetInstance().MusicMuted = musicMute;
 	}
@@ -134,7 +134,7 @@ public class HudScript : BaseGuiScript
 			return;
 		}													
 
-		m_bNeedToPause = 5;
+		m_iNeedToPause = 5;
 	}
 	
 	void CheatClick(IUIObject obj) 
@@ -169,19 +169,19 @@ public class HudScript : BaseGuiScript
 			}
 		}
 		
-		if (m_bNeedToPause > 0)
+		if (m_iNeedToPause > 0)
 		{
-			--m_bNeedToPause;
-			if (m_bNeedToPause == 0)
+			--m_iNeedToPause;
+			if (m_iNeedToPause == 0)
 			{
 				Paused = true;
 				GameManScript.Instance.Paused = true;
 			}
 		}
-		if (m_bNeedToResume > 0)
+		if (m_iNeedToResume > 0)
 		{
-			--m_bNeedToResume;
-			if (m_bNeedToResume == 0)
+			--m_iNeedToResume;
+			if (m_iNeedToResume == 0)
 			{
 				Paused = false;
 				GameManScript.Instance.Paused = false;
@@ -266,12 +266,12 @@ public class HudScript : BaseGuiScript
 		{
 			bool sfxMute = btn.GetStateIndex(btn.StateName) == 0;
 			
-			float sfxVolume = 0;
 			float musicVolume = 0;
+			float sfxVolume = 0;
+			bool savedSfxMute;
 			bool musicMute;
-			bool sfxMute2;
-			ProfileManScript.GetInstance().GetSoundVolumes(out sfxVolume, out musicVolume, out musicMute, out sfxMute2);
-			ProfileManScript.GetInstance().SetSoundVolumes(sfxMute, sfxMute2, sfxVolume, musicVolume);
+			ProfileManScript.GetInstance().GetSoundVolumes(out musicVolume, out sfxVolume, out savedSfxMute, out musicMute);
+			ProfileManScript.GetInstance().SetSoundVolumes(sfxMute, musicMute, musicVolume, sfxVolume);
 			
 			SoundManScript.GetInstance().SfxMuted = sfxMute;
 		}
@@ -287,12 +287,12 @@ public class HudScript : BaseGuiScript
 		{
 			bool musicMute = btn.GetStateIndex(btn.StateName) == 0;
 			
-			float sfxVolume = 0;
 			float musicVolume = 0;
-			bool musicMute2;
+			float sfxVolume = 0;
 			bool sfxMute;
-			ProfileManScript.GetInstance().GetSoundVolumes(out sfxVolume, out musicVolume, out musicMute2, out sfxMute);
-			ProfileManScript.GetInstance().SetSoundVolumes(musicMute2, musicMute, sfxVolume, musicVolume);
+			bool savedMusicMute;
+			ProfileManScript.GetInstance().GetSoundVolumes(out musicVolume, out sfxVolume, out sfxMute, out savedMusicMute);
+			ProfileManScript.GetInstance().SetSoundVolumes(sfxMute, musicMute, musicVolume, sfxVolume);
 			
 			SoundManScript.GetInstance().MusicMuted = musicMute;
 		}
