@@ -57,8 +57,8 @@ public class GUIThemeSelectMenuScript : BaseGuiScript
 		{
 			if (m_Background != null && m_List != null)
 			{
-				float a = m_BackgroundMaxX - m_BackgroundMinX;
-				float x = m_BackgroundMaxX - m_List.ScrollPosition * a;
+				float range = m_BackgroundMaxX - m_BackgroundMinX;
+				float x = m_BackgroundMaxX - m_List.ScrollPosition * range;
 				Vector3 backgroundPos = m_Background.transform.localPosition;
 				backgroundPos.x = x;
 				m_Background.transform.localPosition = backgroundPos;
@@ -230,10 +230,9 @@ public class GUIThemeSelectMenuScript : BaseGuiScript
 		{
 			int index = i;
 			ProfileManScript.ThemeStatus status = scoreMan.GetThemeStatus(i);
-			bool closed = (status == ProfileManScript.ThemeStatus.Opened) && (newThemeShowingIndex != i);
+			bool opened = (status == ProfileManScript.ThemeStatus.Opened) && (newThemeShowingIndex != i);
 			
-			GameObject gameObj = m_ThemeItems[index];
-			UIListItemContainer item = CreateItem(gameObj);
+			UIListItemContainer item = CreateItem(m_ThemeItems[index]);
 			if (item != null)
 			{
 				item.gameObject.name = index.ToString();
@@ -244,7 +243,7 @@ public class GUIThemeSelectMenuScript : BaseGuiScript
 				{
 					themeItemScript.SetInfo(overallEarned, scoreMan.Theme_GetStarsCount(i));
 					themeItemScript.OnThemeClick += this.OnThemeClick;
-					themeItemScript.SetClosedFactor(closed ? 0.0f : 1.0f);
+					themeItemScript.SetClosedFactor(opened ? 0.0f : 1.0f);
 				}
 			}
 		}
