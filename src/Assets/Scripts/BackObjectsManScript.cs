@@ -48,8 +48,7 @@ public class BackObjectsManScript : MonoBehaviour
 		if(ObjectPrefab == null)
 			return;
 		
-		bool levelHasBackObject = true;
-		LevelScript.Instance.LevelHasBackObject = levelHasBackObject;
+		LevelScript.Instance.LevelHasBackObject = true;
 		
 		m_State = State.WaitForStart;
 		m_Timer = 0f;

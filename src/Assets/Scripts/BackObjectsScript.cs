@@ -59,8 +59,7 @@ public class BackObjectsScript : MonoBehaviour
 	{
 		if(info.gameObject.CompareTag("Ball") || info.gameObject.CompareTag("BallAsBlock"))
 		{
-			bool b = ProfileManScript.GetInstance().GetTrophyObjectState (m_Type);
-			bool firstTime = !b;
+			bool firstTime = !ProfileManScript.GetInstance().GetTrophyObjectState (m_Type);
 			
 			EventManScript.GetInstance().OnHitBackObject (m_Type, firstTime);
 			AchieveManScript.Instance.OnHitBackObject();
