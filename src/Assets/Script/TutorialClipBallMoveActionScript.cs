@@ -19,9 +19,9 @@ public class TutorialClipBallMoveActionScript : TutorialActionScript
 			return;
 		}
 		
-		float f1 = time/m_Duration;
+		float t = time/m_Duration;
 		
-		m_BallObject.transform.position = Vector3.Lerp(m_StartPosition, m_ToPosition, f1);
+		m_BallObject.transform.position = Vector3.Lerp(m_StartPosition, m_ToPosition, t);
 	}
 	
     override public void Finished()

@@ -63,15 +63,15 @@ public class TutorialClipManScript : MonoBehaviour
 		if(GameManScript.Instance.InTrophyLevel())
 			return false;
 		
-		int level = GameManScript.Instance.CurrentTheme;
-		int cadr = GameManScript.Instance.CurrentLevel;
+		int theme = GameManScript.Instance.CurrentTheme;
+		int level = GameManScript.Instance.CurrentLevel;
 	
-		if(forced || !ProfileManScript.GetInstance().IsTutorialShown(level, cadr))
+		if(forced || !ProfileManScript.GetInstance().IsTutorialShown(theme, level))
 		{
 			actions = gameObject.GetComponentsInChildren(typeof(TutorialActionScript));
 			m_Time = 0;
 			m_State = TutorialActionScript.State.NotStarted;
-			ProfileManScript.GetInstance().MarkTutorialShow(level, cadr, true);
+			ProfileManScript.GetInstance().MarkTutorialShow(theme, level, true);
 		
 			SetupStartTimes();
 		
@@ -159,16 +159,16 @@ public class TutorialClipManScript : MonoBehaviour
 		
 		if(m_State == TutorialActionScript.State.Started )
 		{
-			bool allFinished = false;
+			bool anyNotFinished = false;
 			foreach(TutorialActionScript action in actions)
 			{
 				if(!action.IsFinished())
 				{
-					allFinished = true;
+					anyNotFinished = true;
 					break;
 				}
 			}
-			if(!allFinished)
+			if(!anyNotFinished)
 			{
 				m_State = TutorialActionScript.State.Finished;
 				PostFinish();
