@@ -73,19 +73,19 @@ public class GUISettingsMenuScript : BaseGuiScript
     void YesClick(IUIObject obj)
     {
         string lang = AvalonLocalization.instance.currentLanguage;
-        bool sfxMuted = SoundManScript.GetInstance().MusicMuted;
-        bool musicMuted = SoundManScript.GetInstance().SfxMuted;
-        float sndVol;
-        float musicVol;
-        bool MusicMuted;
-        bool SndMuted;
-        ProfileManScript.GetInstance().GetSoundVolumes(out sndVol, out musicVol, out MusicMuted, out SndMuted);
+        bool musicMuted = SoundManScript.GetInstance().MusicMuted;
+        bool sfxMuted = SoundManScript.GetInstance().SfxMuted;
+        float musicVolume;
+        float sfxVolume;
+        bool storedSfxMuted;
+        bool storedMusicMuted;
+        ProfileManScript.GetInstance().GetSoundVolumes(out musicVolume, out sfxVolume, out storedSfxMuted, out storedMusicMuted);
         ProfileManScript.GetInstance().ClearPlayerData();
         AvalonLocalization.instance.SwitchLanguage(lang);
         GameObject.FindGameObjectWithTag("MenuContainer").SendMessage("HideInactive");
         HideAllPanels();
         m_MainPanel.SetActive(true);
-        ProfileManScript.GetInstance().SetSoundVolumes(musicMuted, sfxMuted, sndVol, musicVol);
+        ProfileManScript.GetInstance().SetSoundVolumes(sfxMuted, musicMuted, musicVolume, sfxVolume);
         UpdateBtns();
         try { Gpg.Game.SignOut(); } catch { Debug.Log("Sign out GooglePlay error"); }
     }
@@ -118,12 +118,12 @@ public class GUISettingsMenuScript : BaseGuiScript
     void SfxClick(bool value)
     {
         bool sfxMuted = !value;
-        float sndVol;
-        float musicVol;
-        bool MusicMuted;
-        bool SndMuted;
-        ProfileManScript.GetInstance().GetSoundVolumes(out sndVol, out musicVol, out MusicMuted, out SndMuted);
-        ProfileManScript.GetInstance().SetSoundVolumes(sfxMuted, SndMuted, sndVol, musicVol);
+        float musicVolume;
+        float sfxVolume;
+        bool storedSfxMuted;
+        bool storedMusicMuted;
+        ProfileManScript.GetInstance().GetSoundVolumes(out musicVolume, out sfxVolume, out storedSfxMuted, out storedMusicMuted);
+        ProfileManScript.GetInstance().SetSoundVolumes(sfxMuted, storedMusicMuted, musicVolume, sfxVolume);
 
         SoundManScript.GetInstance().SfxMuted = sfxMuted;
     }
@@ -131,12 +131,12 @@ public class GUISettingsMenuScript : BaseGuiScript
     void MusicClick(bool value)
     {
         bool musicMuted = !value;
-        float sndVol;
-        float musicVol;
-        bool MusicMuted;
-        bool SndMuted;
-        ProfileManScript.GetInstance().GetSoundVolumes(out sndVol, out musicVol, out MusicMuted, out SndMuted);
-        ProfileManScript.GetInstance().SetSoundVolumes(MusicMuted, musicMuted, sndVol, musicVol);
+        float musicVolume;
+        float sfxVolume;
+        bool storedSfxMuted;
+        bool storedMusicMuted;
+        ProfileManScript.GetInstance().GetSoundVolumes(out musicVolume, out sfxVolume, out storedSfxMuted, out storedMusicMuted);
+        ProfileManScript.GetInstance().SetSoundVolumes(storedSfxMuted, musicMuted, musicVolume, sfxVolume);
 
         SoundManScript.GetInstance().MusicMuted = musicMuted;
     }
