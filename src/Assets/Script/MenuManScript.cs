@@ -98,14 +98,14 @@ public class MenuManScript : MonoBehaviour
 			return null;
 		}
 		
-		FadeScript gts = (FadeScript)goFade.GetComponent(typeof(FadeScript));
+		FadeScript fadeScript = (FadeScript)goFade.GetComponent(typeof(FadeScript));
 
-		if(gts == null)
+		if(fadeScript == null)
 		{
 			print("fade script is null");
 			return null;
 		}
-		return gts;
+		return fadeScript;
 	}
     
     private string m_CurrentSceneName = string.Empty;
@@ -146,8 +146,8 @@ public class MenuManScript : MonoBehaviour
     ContentSwitchManScript contentSwitcher;   
     public void GuiSceneLoaded()
     {
-		GameObject testmanager = Resources.Load("ContentSwitcherPrefab") as GameObject;
-		contentSwitcher = testmanager.GetComponent<ContentSwitchManScript>();
+		GameObject switcherPrefab = Resources.Load("ContentSwitcherPrefab") as GameObject;
+		contentSwitcher = switcherPrefab.GetComponent<ContentSwitchManScript>();
 		GetMenuContainer().Goto(m_State);
         
         FadeScript fs = MenuManScript.GetFadeObject();
@@ -232,13 +232,13 @@ public class MenuManScript : MonoBehaviour
     
     MenuContainerScript GetMenuContainer()
     {
-        GameObject govj = GameObject.FindWithTag("MenuContainer");
-        if(govj == null)
+        GameObject goContainer = GameObject.FindWithTag("MenuContainer");
+        if(goContainer == null)
         {
             return null;
         }
 
-        MenuContainerScript mcs = (MenuContainerScript)govj.GetComponent(typeof(MenuContainerScript));
+        MenuContainerScript mcs = (MenuContainerScript)goContainer.GetComponent(typeof(MenuContainerScript));
 
         if(mcs == null)
         {
