@@ -87,12 +87,12 @@ public class ContentSwitchManScript : MonoBehaviour {
 	
 	private static void RecoursiveUpdate(Transform parentTransform, FontInfo[] fontsInfo)
 	{
-		SpriteRoot spriteText = parentTransform.GetComponent<SpriteRoot>();
-		if (spriteText != null)
+		SpriteRoot sprite = parentTransform.GetComponent<SpriteRoot>();
+		if (sprite != null)
 		{
-			spriteText.CalcPixelToUV();
-			spriteText.UpdateUVs();
-			spriteText.SetCamera();
+			sprite.CalcPixelToUV();
+			sprite.UpdateUVs();
+			sprite.SetCamera();
 		}
 		
 		EZScreenPlacement screenPlacement = parentTransform.GetComponent<EZScreenPlacement>();
@@ -119,30 +119,30 @@ public class ContentSwitchManScript : MonoBehaviour {
 	{
 		get
 		{
-			EContentType details = EContentType.SD;
+			EContentType contentType = EContentType.SD;
 
 			if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
 			{
-				details = AndroidFixes.getContentTypeViaScreen(Screen.width, Screen.height);
+				contentType = AndroidFixes.getContentTypeViaScreen(Screen.width, Screen.height);
 			}
 			else
 			{
 				if (Screen.width > 768)
 				{
-					details = EContentType.SuperHD;
+					contentType = EContentType.SuperHD;
 				}
 				else
 				if (Screen.width < 600)
 				{
-					details = EContentType.SD;
+					contentType = EContentType.SD;
 				}
 				else
 				{
-					details = EContentType.HD;
+					contentType = EContentType.HD;
 				}
 			}
 
-			return details;
+			return contentType;
 		}
 	}
 	
@@ -177,12 +177,12 @@ public class ContentSwitchManScript : MonoBehaviour {
 			
 			print("load font: " + dictStr);
 
-			Texture texture2 = Resources.Load(dictStr) as Texture;
-			if (texture2 == null)
+			Texture texture = Resources.Load(dictStr) as Texture;
+			if (texture == null)
 			{
 				print("font error");
 			}
-			a.Material.mainTexture = texture2; 
+			a.Material.mainTexture = texture; 
 		}
 		
 		foreach(MaterialInfo a in MaterialsInfo)
@@ -235,26 +235,26 @@ public class ContentSwitchManScript : MonoBehaviour {
 		
 		foreach(KeyValuePair<string, List<Material>> pair in loadAssets)
 		{
-			Texture texture1 = null;
+			Texture texture = null;
 			
 			if (loadedAssets.ContainsKey(pair.Key))
 			{
 				print("use existing asset: " + pair.Key);
-				texture1 = loadedAssets[pair.Key];
+				texture = loadedAssets[pair.Key];
 			}
 			else
 			{
 				print("loading asset: " + pair.Key);
-				Texture texture2 = Resources.Load(pair.Key) as Texture;
+				Texture loadedTexture = Resources.Load(pair.Key) as Texture;
 				
-				loadedAssets[pair.Key] = texture2;
+				loadedAssets[pair.Key] = loadedTexture;
 				
-				texture1 = texture2;
+				texture = loadedTexture;
 			}
 			
 			foreach(Material material in pair.Value)
 			{
-				material.mainTexture = texture1;
+				material.mainTexture = texture;
 			}
 		}
 		
