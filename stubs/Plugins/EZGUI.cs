@@ -33,7 +33,7 @@ public class SpriteRoot : MonoBehaviour, IUseCamera
 {
 	public float width, height;
 	public bool pixelPerfect, autoResize;
-	public Color color = new Color(1, 1, 1, 1);
+	public Color color = Color.white;
 	public Camera renderCamera;
 
 	public Color Color { get { return color; } set { color = value; } }
@@ -146,7 +146,7 @@ public class SpriteText : MonoBehaviour, IUseCamera
 	public Alignment_Type alignment = Alignment_Type.Left;
 	public Anchor_Pos anchor;
 	public string text = "";
-	public Color color = new Color(1, 1, 1, 1);
+	public Color color = Color.white;
 	public Camera renderCamera;
 
 	public string Text { get { return text; } set { text = value ?? ""; } }
