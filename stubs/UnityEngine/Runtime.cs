@@ -53,7 +53,7 @@ namespace UnityEngine
 		internal static void Reset() { s_Time = s_Real = 0; s_Delta = 0; timeScale = 1; frameCount = 0; }
 	}
 
-	// Held state set by the host; the Down/Up edges show during the first frame after the change.
+	// Held state set by the host; the Down edges show during the first frame after the press.
 	public static class Input
 	{
 		static Vector3 s_Mouse;
@@ -122,7 +122,7 @@ namespace UnityEngine
 		public static void LogError(object message) { Console.WriteLine(message); }
 	}
 
-	// Typed key/value store in a text file: one "type<TAB>key<TAB>value" line per key (\\, \t, \n escaped).
+	// Typed key/value store in a text file: one "type<TAB>key<TAB>value" line per key (\\, \t, \n, \r escaped).
 	public static class PlayerPrefs
 	{
 		static string s_Path = "Cannonball.prefs";
