@@ -146,7 +146,7 @@ public sealed class Game : IDisposable
 		Console.SetOut(m_Out);
 		Console.SetError(m_Err);
 		try { File.Delete(Prefs); } catch (IOException) { }
-		// the engine prints what game code throws in a frame and goes on, as Unity does: no job may throw
+		// the engine prints what game code throws in a frame and goes on, as Unity does: no test may throw
 		Assert.DoesNotContain("Exception:", Log);
 	}
 }

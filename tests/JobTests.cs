@@ -1,4 +1,4 @@
-// One short test a job of ../shared/jobs.md: each plays it through the example's scenes and the host's commands,
+// One short test per feature of the game: each plays it through the example's scenes and the host's commands,
 // and asserts what the player sees or what the profile keeps.
 using System;
 using UnityEngine;
