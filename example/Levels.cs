@@ -91,9 +91,8 @@ public static class Levels
 	public static void Register()
 	{
 		LevelParts.Build();
-		foreach (Spec s in Specs())
+		foreach (Spec spec in Specs())
 		{
-			Spec spec = s;
 			Engine.RegisterScene(spec.Scene, () => Build(spec));
 		}
 	}
