@@ -16,28 +16,28 @@ public class PanSizeSuperHDFix : PanFixes
 	
 	private void doChanges()
 	{
-		PackedSprite prites = GetComponent<PackedSprite>();
-		if(prites)
+		PackedSprite packedSprite = GetComponent<PackedSprite>();
+		if(packedSprite)
 		{
-			changeSize(prites);
+			changeSize(packedSprite);
 			return;
 		}
-		UIButton prites2 = GetComponent<UIButton>();
-		if(prites2)
+		UIButton buttonSprite = GetComponent<UIButton>();
+		if(buttonSprite)
 		{
-			changeSize(prites2);
+			changeSize(buttonSprite);
 			return;
 		}
-		UIProgressBar prites3 = GetComponent<UIProgressBar>();
-		if(prites3)
+		UIProgressBar progressBar = GetComponent<UIProgressBar>();
+		if(progressBar)
 		{
-			changeSize(prites3);
+			changeSize(progressBar);
 			return;
 		}
-		SimpleSprite prites4 = GetComponent<SimpleSprite>();
-		if(prites4)
+		SimpleSprite simpleSprite = GetComponent<SimpleSprite>();
+		if(simpleSprite)
 		{
-			changeSize(prites4);
+			changeSize(simpleSprite);
 			return;
 		}
 	}
