@@ -80,23 +80,23 @@ public class GUILevelCompleteMenuScript : BaseGuiScript {
 
         int totalStars = GameManScript.Instance.LevelStars;
 
-        GameObject obj;
+        GameObject star;
         if (totalStars > currentStar)
         {
-            obj = Instantiate(m_SolidStarPrefab, RenderCamera.transform.position, RenderCamera.transform.rotation) as GameObject;
+            star = Instantiate(m_SolidStarPrefab, RenderCamera.transform.position, RenderCamera.transform.rotation) as GameObject;
         }
         else
         {
-            obj = Instantiate(m_EmptyStarPrefab, RenderCamera.transform.position, RenderCamera.transform.rotation) as GameObject;
+            star = Instantiate(m_EmptyStarPrefab, RenderCamera.transform.position, RenderCamera.transform.rotation) as GameObject;
         }
 
         
-        obj.transform.parent = m_AnimatedBox.transform;
-        m_Stars[currentStar] = obj;
-        obj.transform.localRotation = m_StarLocators[currentStar].transform.localRotation;
-        obj.SetActive(true);
-        obj.transform.localPosition = m_StarLocators[currentStar].transform.localPosition;
-        var anim = obj.GetComponent<Animation>();
+        star.transform.parent = m_AnimatedBox.transform;
+        m_Stars[currentStar] = star;
+        star.transform.localRotation = m_StarLocators[currentStar].transform.localRotation;
+        star.SetActive(true);
+        star.transform.localPosition = m_StarLocators[currentStar].transform.localPosition;
+        var anim = star.GetComponent<Animation>();
         if (anim != null)
         {
             currentAnimation = anim;
@@ -173,8 +173,7 @@ public class GUILevelCompleteMenuScript : BaseGuiScript {
 
         if (m_NewRecord != null)
         {
-            bool IsNewRecord = GameManScript.Instance.NewRecord;
-            m_NewRecord.SetActive(IsNewRecord);
+            m_NewRecord.SetActive(GameManScript.Instance.NewRecord);
             m_ScoreText.gameObject.SetActive(!GameManScript.Instance.NewRecord);
             m_ScoreValue.gameObject.SetActive(!GameManScript.Instance.NewRecord);
             m_ScoreImproveText.gameObject.SetActive(GameManScript.Instance.NewRecord);
@@ -266,8 +265,8 @@ public class GUILevelCompleteMenuScript : BaseGuiScript {
             m_NewRecordScoreTimer -= Time.deltaTime;
             if (m_NewRecordScoreTimer <= 0d)
             {
-                int oldLevelRecord = ProfileManScript.GetInstance().GetCurrentLevelRecord();
-                m_BestScoreValue.Text = oldLevelRecord.ToString();
+                int levelRecord = ProfileManScript.GetInstance().GetCurrentLevelRecord();
+                m_BestScoreValue.Text = levelRecord.ToString();
             }
         }
 

@@ -71,7 +71,7 @@ public class GUILevelSelectMenuScript : BaseGuiScript {
         backselector.Show(theme);
 
         ProfileManScript prof = ProfileManScript.GetInstance();
-        GameObject a = null;
+        GameObject btnObject = null;
         Vector3 pos;
         
         int items_num = m_Rows * m_Columns;
@@ -123,18 +123,18 @@ public class GUILevelSelectMenuScript : BaseGuiScript {
                         }
 
                         pos.z = btnPrefab.transform.position.z;
-                        a = Instantiate(btnPrefab.gameObject, pos, Quaternion.identity) as GameObject;
-                        var contentSwitchers = a.GetComponentsInChildren<FontContentSwitcherScript>();                        
+                        btnObject = Instantiate(btnPrefab.gameObject, pos, Quaternion.identity) as GameObject;
+                        var contentSwitchers = btnObject.GetComponentsInChildren<FontContentSwitcherScript>();                        
                         foreach (var content in contentSwitchers)
                         {
                             content.Start();
                         }
-                        UIButton btn = a.GetComponent(typeof(UIButton)) as UIButton;
-                        a.name = (linearLevelIdx + 1).ToString();
-                        a.transform.parent = item_container.transform;
+                        UIButton btn = btnObject.GetComponent(typeof(UIButton)) as UIButton;
+                        btnObject.name = (linearLevelIdx + 1).ToString();
+                        btnObject.transform.parent = item_container.transform;
                         if (btn)
                             btn.AddValueChangedDelegate(OnLevelBtnClick);
-                        SpriteText text = a.GetComponentInChildren(typeof(SpriteText)) as SpriteText;
+                        SpriteText text = btnObject.GetComponentInChildren(typeof(SpriteText)) as SpriteText;
                         if (text)
                         {
                             text.Text = info.LinearIndex.ToString();
@@ -155,8 +155,8 @@ public class GUILevelSelectMenuScript : BaseGuiScript {
         HideTemplateButtons();
 
         int pageOpen = 0;
-        int ll = ProfileManScript.GetInstance().GetLastLevel(GameManScript.Instance.CurrentTheme);
-        pageOpen = ll / items_num;
+        int lastLevel = ProfileManScript.GetInstance().GetLastLevel(GameManScript.Instance.CurrentTheme);
+        pageOpen = lastLevel / items_num;
         m_LevelList.ScrollToItem(pageOpen, 0.0f);
         m_LevelList.AddItemSnappedDelegate(OnSnapItem);
         UpdatePageInfos(0);
@@ -175,10 +175,10 @@ public class GUILevelSelectMenuScript : BaseGuiScript {
         int theme = GameManScript.Instance.CurrentTheme;
         ProfileManScript prof = ProfileManScript.GetInstance();
 
-        int num = int.Parse(obj.gameObject.name) - 1;
-        if (prof.GetLevelInfo(theme, num).Status == ProfileManScript.LevelStatus.Closed)
+        int levelIndex = int.Parse(obj.gameObject.name) - 1;
+        if (prof.GetLevelInfo(theme, levelIndex).Status == ProfileManScript.LevelStatus.Closed)
             return;
-        m_iLevel = num+1;
+        m_iLevel = levelIndex+1;
     }
 
     private void HideTemplateButtons()
