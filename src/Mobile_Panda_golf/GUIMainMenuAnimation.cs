@@ -110,7 +110,7 @@ public class GUIMainMenuAvatar : MonoBehaviour {
 
         if (m_State <= eState.Idle_smile0)
         {
-            audio.clip = m_IdleAnimations[(int)state - 1].m_Sound;
+            audio.clip = m_IdleAnimations[(int)state - (int)eState.Idle_normal0].m_Sound;
         }
         else
         {
