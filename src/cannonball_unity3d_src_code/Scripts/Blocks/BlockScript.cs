@@ -291,9 +291,9 @@ public class BlockScript : MonoBehaviour
 		}
 
 		bool IsBlock = info.gameObject.CompareTag("Block") || info.gameObject.CompareTag("LightBlock");
-		bool IsBonusBall = !info.gameObject.CompareTag("Ball") && !info.gameObject.CompareTag("BallAsBlock");
+		bool IsNotBall = !info.gameObject.CompareTag("Ball") && !info.gameObject.CompareTag("BallAsBlock");
 
-		if(IsBonusBall)
+		if(IsNotBall)
 		{
 			ProcessHpHit(info.impactForceSum.magnitude, false);
 		}
