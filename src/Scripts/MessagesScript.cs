@@ -48,10 +48,10 @@ public class MessagesScript : MonoBehaviour
 	
 	private void ShowTopMessage()
 	{
-		GameObject on = GameObject.Instantiate( MessagePregab, Vector3.zero, Quaternion.identity ) as GameObject;
-		on.transform.parent = transform;
+		GameObject message = GameObject.Instantiate( MessagePregab, Vector3.zero, Quaternion.identity ) as GameObject;
+		message.transform.parent = transform;
 		
-		on.BroadcastMessage("OnText", m_MsgQueue[0]);
+		message.BroadcastMessage("OnText", m_MsgQueue[0]);
 	}
 	
 	public bool IsMessageQueueEmpty()

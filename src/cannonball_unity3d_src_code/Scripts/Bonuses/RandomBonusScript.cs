@@ -8,9 +8,9 @@ public class RandomBonusScript : MonoBehaviour
 	{
 		if(m_BonusPrefabs.Length > 0)
 		{
-			int num = Random.Range(0, m_BonusPrefabs.Length);
+			int bonusIndex = Random.Range(0, m_BonusPrefabs.Length);
 
-			 transform.parent.gameObject.SendMessage("SetGiftBonusPrefab", m_BonusPrefabs[num]);
+			 transform.parent.gameObject.SendMessage("SetGiftBonusPrefab", m_BonusPrefabs[bonusIndex]);
 		}
 
 		Destroy(gameObject);
