@@ -41,9 +41,7 @@ public class MessagesScript : MonoBehaviour
 			return null;
 		}
 
-		MessagesScript gts = (MessagesScript)mgo.GetComponent(typeof(MessagesScript));
-		
-		return gts;
+		return (MessagesScript)mgo.GetComponent(typeof(MessagesScript));
 	}
 	
 	private void ShowTopMessage()
