@@ -456,7 +456,7 @@ public class GameManScript : MonoBehaviour
 		}
 	}
 
-	// posted again on each connection (GUIMainMenu subscribes it to OnConnected)
+	// posted again on each connection (GUIMainMenuScript subscribes it to OnConnected)
 	public void PostScoresToLeaderBoard()
 	{
 		if (Gpg.Game.IsConnected)
