@@ -63,7 +63,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return s_Mouse; } }
 		public static bool GetMouseButton(int button) { return button == 0 && (s_Held || s_Down); }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_Down; }
-		public static bool GetKey(KeyCode key) { return s_Keys.Contains(key) || s_KeysDown.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
 
 		public static void SetMouse(Vector3 position, bool down)
