@@ -8,7 +8,7 @@ using static Game;
 public class JobTests
 {
 	[Fact]
-	public void Job01_StartCreatesTheProfileShowsTheMainMenuAndPlaysMusic()
+	public void StartCreatesTheProfileShowsTheMainMenuAndPlaysMusic()
 	{
 		using (Game g = new Game())
 		{
@@ -29,7 +29,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job02_ThemeSelectShowsStarsLockedThemesAndLeadsOnAndBack()
+	public void ThemeSelectShowsStarsLockedThemesAndLeadsOnAndBack()
 	{
 		using (Game g = new Game())
 		{
@@ -58,7 +58,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job03_LevelSelectShowsLevelsByStatusAndOpensOnlyOpenOnes()
+	public void LevelSelectShowsLevelsByStatusAndOpensOnlyOpenOnes()
 	{
 		using (Game g = new Game())
 		{
@@ -75,7 +75,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job04_PlayShowsTheHudAndADragThrowsTheBallThatKnocksOutABlock()
+	public void PlayShowsTheHudAndADragThrowsTheBallThatKnocksOutABlock()
 	{
 		using (Game g = new Game())
 		{
@@ -107,7 +107,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job05_CompleteScreenCountsTheScoreShowsStarsAndOpensTheNextLevel()
+	public void CompleteScreenCountsTheScoreShowsStarsAndOpensTheNextLevel()
 	{
 		using (Game g = new Game())
 		{
@@ -134,7 +134,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job06_GameOverOffersRestartAndAfterRepeatedFailsASkip()
+	public void GameOverOffersRestartAndAfterRepeatedFailsASkip()
 	{
 		using (Game g = new Game())
 		{
@@ -160,7 +160,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job07_PauseStopsTheGameAndShowsThePanelUntilPlay()
+	public void PauseStopsTheGameAndShowsThePanelUntilPlay()
 	{
 		using (Game g = new Game())
 		{
@@ -186,7 +186,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job08_SpecialBallsComeFromTheListAndABonusBlockGivesItsBonus()
+	public void SpecialBallsComeFromTheListAndABonusBlockGivesItsBonus()
 	{
 		using (Game g = new Game())
 		{
@@ -202,7 +202,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job09_ThrowsShowTheirMessagesAndCountIntoTheStatistics()
+	public void ThrowsShowTheirMessagesAndCountIntoTheStatistics()
 	{
 		using (Game g = new Game())
 		{
@@ -223,7 +223,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job10_HitObjectIsCollectedAndShownInTheTrophyRoomWhichOpensItsLevel()
+	public void HitObjectIsCollectedAndShownInTheTrophyRoomWhichOpensItsLevel()
 	{
 		using (Game g = new Game())
 		{
@@ -253,7 +253,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job11_AchievementPopsUpInALevelAndIsEarnedOnce()
+	public void AchievementPopsUpInALevelAndIsEarnedOnce()
 	{
 		using (Game g = new Game())
 		{
@@ -269,7 +269,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job12_StatisticsScreenShowsEveryStatisticOfTheProfile()
+	public void StatisticsScreenShowsEveryStatisticOfTheProfile()
 	{
 		using (Game g = new Game())
 		{
@@ -286,7 +286,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job13_SettingsKeepSoundResetWithConfirmationAndRestoreFails()
+	public void SettingsKeepSoundResetWithConfirmationAndRestoreFails()
 	{
 		using (Game g = new Game())
 		{
@@ -320,7 +320,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job14_CreditsListFromItsDataScrollsByItselfAndLoops()
+	public void CreditsListFromItsDataScrollsByItselfAndLoops()
 	{
 		using (Game g = new Game())
 		{
@@ -341,7 +341,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job15_TextsAndLocalizedButtonsFollowTheChosenLanguage()
+	public void TextsAndLocalizedButtonsFollowTheChosenLanguage()
 	{
 		using (Game g = new Game())
 		{
@@ -360,7 +360,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job16_TutorialPlaysOnceStepsOnATapEndsOnADoubleTapAndReplaysFromHelp()
+	public void TutorialPlaysOnceStepsOnATapEndsOnADoubleTapAndReplaysFromHelp()
 	{
 		using (Game g = new Game())
 		{
@@ -396,7 +396,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job17_PurchasesAndSignInFailSafe()
+	public void PurchasesAndSignInFailSafe()
 	{
 		using (Game g = new Game())
 		{
@@ -422,7 +422,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job18_ProgressAndSettingsSurviveARestart()
+	public void ProgressAndSettingsSurviveARestart()
 	{
 		using (Game g = new Game())
 		{
@@ -450,7 +450,7 @@ public class JobTests
 	[Theory]
 	[InlineData(480, 800, 18f)]
 	[InlineData(720, 1280, 26f)]
-	public void Job19_CameraAndAndroidFixesAdaptToTheScreen(int width, int height, float starsFont)
+	public void CameraAndAndroidFixesAdaptToTheScreen(int width, int height, float starsFont)
 	{
 		using (Game g = new Game(true, width, height))
 		{
@@ -475,7 +475,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job19_PoseFixMovesOnceOnANarrowHDScreen()
+	public void PoseFixMovesOnceOnANarrowHDScreen()
 	{
 		// 540x960 is both narrow and HD: the Achievements button's x1.1 fix applies once
 		using (Game g = new Game(true, 540, 960))
@@ -483,7 +483,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job20_FadesThePandaAndLevelEffectsRun()
+	public void FadesThePandaAndLevelEffectsRun()
 	{
 		using (Game g = new Game())
 		{
@@ -529,7 +529,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job21_LevelResultsAndAchievementsAreReported()
+	public void LevelResultsAndAchievementsAreReported()
 	{
 		using (Game g = new Game())
 		{

@@ -1,5 +1,5 @@
 // Rules of the menus: where each button and the back key lead, the input lock after a tap, the complete screen's
-// and the pause panel's buttons, and the store's paid branch (the failing one is in JobTests.Job17_PurchasesAndSignInFailSafe).
+// and the pause panel's buttons, and the store's paid branch (the failing one is in JobTests.PurchasesAndSignInFailSafe).
 using UnityEngine;
 using Xunit;
 using static Game;
