@@ -51,8 +51,6 @@ public class ContentSwitchManScript : MonoBehaviour {
 	public string FontsPathHD = "Resources/Fonts/HD/";
 	public string FontsPathSuperHD = "Resources/Fonts/SuperHD/";
 	
-	private static ContentSwitchManScript inst;
-	
 	public bool Enabled;
 	
 	public string FontsPath
@@ -292,14 +290,14 @@ public class ContentSwitchManScript : MonoBehaviour {
 	public static ContentSwitchManScript Instance
 	{
 		get {
-			if (inst == null)
+			if (m_Instance == null)
 			{
 				GameObject csPrefab = Resources.Load("ContentSwitcherPrefab") as GameObject;
 
-				inst = csPrefab.GetComponent<ContentSwitchManScript>();
+				m_Instance = csPrefab.GetComponent<ContentSwitchManScript>();
 			}
 
-			return inst;
+			return m_Instance;
 		}
 		
 		
